@@ -6,7 +6,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Text;
-using CalibrationDataTypes;
 using System.Resources;
 
 #endregion

@@ -728,7 +728,7 @@ namespace CalibrationToolbox
             double[]       dErrX = null;
             double[]       dErrY = null;
 
-            if ((int)currentSource == (int)SourceType.SOURCE_IMAGE)
+            if ((int)currentSource == (int)SourceType.SOURCE_IMAGES)
             {
                 PicBox.ShowImage(ImageIndex);
             }

@@ -47,9 +47,6 @@ namespace CalibrationToolbox
 
 		private System.Globalization.CultureInfo culture;
 		//---------------------------Project--------------------------------
-		enum  ProjectType { PROJECT_START = 0, PROJECT_IMAGELIST = 1, PROJECT_EXTERNALVIDEO = 2,
-						  PROJECT_REFERENCEVIDEO = 3, PROJECT_COMPLETED = 4}; 
-
 		ProjectType	 currentProject = ProjectType.PROJECT_START;
 		private     SettingsReader MySettings;
 		private string m_sPathToProject;
@@ -385,10 +382,9 @@ namespace CalibrationToolbox
 				}
 				else
 				{
-					// Cancelling the dialog returns before culture, CalibProj, PicBox and the
-					// error lists are created. Nothing after this point may assume they exist, and
-					// Dispose must cope with them being null.
-					ExitCalibration();
+					// Cancelling the dialog ends the program before culture, CalibProj, PicBox and
+					// the error lists are created, so no window is shown.
+					Environment.Exit(0);
 					return;
 				}
 			}
