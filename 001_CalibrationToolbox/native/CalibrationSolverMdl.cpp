@@ -2,7 +2,6 @@
 #include <algorithm>
 #include <cmath>
 #include <vector>
-#include <cstdio>
 #include <opencv2/core.hpp>
 #include <opencv2/calib3d.hpp>
 
@@ -11,13 +10,13 @@
 // Calibration types as sent by GetCbTypeIndex.
 enum { CB_NATIVE = 0, CB_MODIFIED = 1, CB_NEW = 2 };
 
-// One board found in an image: its points are pts[first .. first+count) of the image, and
-// rvec/tvec carry that board's own frame (z = 0 plane) into the camera frame.
+// One board found in an image: its corners are pts[first .. first+count) of the image.
 struct cbSegment
 {
 	int board, first, count;
-	cv::Vec3d rvec, tvec;
-	double errX, errY;
+	int pose = -1, trans = -1;		// model pose and transition (-1: none) that place it
+	cv::Vec3d rvec, tvec;			// its own pose from the first calibration
+	double errX = 0, errY = 0;
 };
 
 struct cbImage
@@ -25,16 +24,8 @@ struct cbImage
 	std::vector<cbSegment> segs;
 	std::vector<cv::Point2f> pts;		// detected corners, in the order they came in
 	std::vector<cv::Point2f> reproj;	// reprojected corners, same order
-	bool posed = false;
-	cv::Vec3d rvec, tvec;				// pose of the base board's frame (or of the first found board)
-};
-
-// The views of the final optimisation: one object point set and its pose each.
-struct cbViews
-{
-	std::vector<std::vector<cv::Point3f>> obj;
-	std::vector<std::vector<cv::Point2f>> img;
-	std::vector<cv::Mat> rvecs, tvecs;
+	int pose = -1;						// model pose of its base board (or rig, or first found board)
+	cv::Vec3d rvec, tvec;
 };
 
 struct cbResult
@@ -52,12 +43,23 @@ struct cbResult
 
 static cbResult g_Result;
 
-static std::vector<cv::Point3f> cbBoardPoints(int in_iWidth, int in_iHeight, double in_dSize)
+// The camera model as one parameter vector: fx fy cx cy k1 k2 p1 p2, then rvec tvec of every
+// transition (board frame -> base frame), then rvec tvec of every pose (base or board frame ->
+// camera). Every found board is one observation placed by a pose and maybe a transition.
+struct cbModel
 {
-	std::vector<cv::Point3f> Points;
+	std::vector<std::vector<cv::Point3d>> boards;
+	std::vector<cbImage>* images = nullptr;
+	int nTrans = 0, nPoses = 0, nRows = 0;
+	int Global() const { return 8 + 6 * nTrans; }
+};
+
+static std::vector<cv::Point3d> cbBoardPoints(int in_iWidth, int in_iHeight, double in_dSize)
+{
+	std::vector<cv::Point3d> Points;
 	for(int row = 0; row < in_iHeight - 1; row++)
 		for(int col = 0; col < in_iWidth - 1; col++)
-			Points.emplace_back(float(col * in_dSize), float(row * in_dSize), 0.f);
+			Points.emplace_back(col * in_dSize, row * in_dSize, 0.0);
 	return Points;
 }
 
@@ -127,39 +129,135 @@ static double cbStdDev(const std::vector<double>& in_Values)
 	return std::sqrt(sum / (in_Values.size() - 1));
 }
 
-// Pixel errors and the covariance of fx, fy, cx, cy, k1, k2, p1, p2 from the Jacobian of
-// projectPoints: the extrinsics of each view are eliminated from the normal matrix J^T J
-// (Schur complement), which gives the intrinsic block of (J^T J)^-1; it is scaled by the
-// residual variance sigma^2 = sum r^2 / (residuals - parameters).
-static bool cbStatistics(const cbViews& in_Views, cbResult& io_Res)
+// Projects one observation with the parameters in_P; out_Jg gets the derivatives by the
+// intrinsics and transitions (Global() columns), out_Jp those by its pose (6 columns).
+static void cbProject(const cbModel& in_M, const cv::Mat& in_P, const cbImage& in_Im, const cbSegment& in_S,
+					  std::vector<cv::Point2d>& out_Proj, cv::Mat* out_Jg, cv::Mat* out_Jp)
 {
-	cv::Mat Dist(io_Res.dist), K(io_Res.K);
-	cv::Mat S = cv::Mat::zeros(8, 8, CV_64F);
-	std::vector<double> ResX, ResY;
-	double sse = 0;
-	for(size_t v = 0; v < in_Views.obj.size(); v++)
+	const double* p = in_P.ptr<double>();
+	int g = in_M.Global(), iPose = g + 6 * in_S.pose;
+	cv::Matx33d K(p[0], 0, p[2], 0, p[1], p[3], 0, 0, 1);
+	cv::Mat r = in_P.rowRange(iPose, iPose + 3), t = in_P.rowRange(iPose + 3, iPose + 6);
+	cv::Mat dByTrans, dByPose;	// 6x6 derivatives of the composed (rvec, tvec)
+	if(in_S.trans >= 0)
 	{
-		std::vector<cv::Point2d> Proj;
-		cv::Mat J;
-		cv::projectPoints(in_Views.obj[v], in_Views.rvecs[v], in_Views.tvecs[v], K, Dist, Proj, J);
-		for(size_t k = 0; k < Proj.size(); k++)
-		{
-			ResX.push_back(in_Views.img[v][k].x - Proj[k].x);
-			ResY.push_back(in_Views.img[v][k].y - Proj[k].y);
-			sse += ResX.back() * ResX.back() + ResY.back() * ResY.back();
-		}
-		cv::Mat Je = J.colRange(0, 6), Ji = J.colRange(6, 14);
-		cv::Mat W = Ji.t() * Je;
-		S += Ji.t() * Ji - W * (Je.t() * Je).inv(cv::DECOMP_SVD) * W.t();
+		int iTrans = 8 + 6 * in_S.trans;
+		cv::Mat r3, t3, dr3dr1, dr3dt1, dr3dr2, dr3dt2, dt3dr1, dt3dt1, dt3dr2, dt3dt2;
+		cv::composeRT(in_P.rowRange(iTrans, iTrans + 3), in_P.rowRange(iTrans + 3, iTrans + 6), r, t, r3, t3,
+					  dr3dr1, dr3dt1, dr3dr2, dr3dt2, dt3dr1, dt3dt1, dt3dr2, dt3dt2);
+		cv::Mat Top, Bottom;
+		cv::hconcat(dr3dr1, dr3dt1, Top);
+		cv::hconcat(dt3dr1, dt3dt1, Bottom);
+		cv::vconcat(Top, Bottom, dByTrans);
+		cv::hconcat(dr3dr2, dr3dt2, Top);
+		cv::hconcat(dt3dr2, dt3dt2, Bottom);
+		cv::vconcat(Top, Bottom, dByPose);
+		r = r3;
+		t = t3;
 	}
-	int dof = int(2 * ResX.size()) - 8 - 6 * int(in_Views.obj.size());
+	cv::Mat J;
+	cv::projectPoints(in_M.boards[in_S.board], r, t, K, in_P.rowRange(4, 8), out_Proj, J);
+	if(out_Jg)
+	{
+		*out_Jg = cv::Mat::zeros(J.rows, g, CV_64F);
+		J.colRange(6, 14).copyTo(out_Jg->colRange(0, 8));
+		if(in_S.trans >= 0)
+			out_Jg->colRange(8 + 6 * in_S.trans, 14 + 6 * in_S.trans) += J.colRange(0, 6) * dByTrans;
+	}
+	if(out_Jp)
+		*out_Jp = in_S.trans >= 0 ? cv::Mat(J.colRange(0, 6) * dByPose) : J.colRange(0, 6).clone();
+}
+
+// Reprojection errors and Jacobian of the whole model, for the joint refinement of type 2.
+struct cbModelCallback : public cv::LMSolver::Callback
+{
+	const cbModel& M;
+	explicit cbModelCallback(const cbModel& in_M) : M(in_M) {}
+	bool compute(cv::InputArray in_P, cv::OutputArray out_Err, cv::OutputArray out_J) const override
+	{
+		cv::Mat P = in_P.getMat().reshape(1, int(in_P.total()));
+		out_Err.create(M.nRows, 1, CV_64F);
+		cv::Mat Err = out_Err.getMat(), J;
+		if(out_J.needed())
+		{
+			out_J.create(M.nRows, P.rows, CV_64F);
+			J = out_J.getMat();
+			J.setTo(0);
+		}
+		int row = 0, g = M.Global();
+		for(const cbImage& Im : *M.images)
+			for(const cbSegment& s : Im.segs)
+			{
+				std::vector<cv::Point2d> Proj;
+				cv::Mat Jg, Jp;
+				cbProject(M, P, Im, s, Proj, J.empty() ? nullptr : &Jg, J.empty() ? nullptr : &Jp);
+				for(int k = 0; k < s.count; k++)
+				{
+					Err.at<double>(row + 2 * k) = Proj[k].x - Im.pts[s.first + k].x;
+					Err.at<double>(row + 2 * k + 1) = Proj[k].y - Im.pts[s.first + k].y;
+				}
+				if(!J.empty())
+				{
+					Jg.copyTo(J(cv::Rect(0, row, g, Jg.rows)));
+					Jp.copyTo(J(cv::Rect(g + 6 * s.pose, row, 6, Jp.rows)));
+				}
+				row += 2 * s.count;
+			}
+		return true;
+	}
+};
+
+// Reprojected corners, pixel errors and the covariance of fx, fy, cx, cy, k1, k2, p1, p2 from
+// the Jacobian: the poses are eliminated from the normal matrix J^T J (Schur complement),
+// which leaves the intrinsic and transition block of (J^T J)^-1; it is scaled by the residual
+// variance sigma^2 = sum r^2 / (residuals - parameters).
+static bool cbStatistics(const cbModel& in_M, const cv::Mat& in_P, cbResult& io_Res)
+{
+	int g = in_M.Global();
+	cv::Mat S = cv::Mat::zeros(g, g, CV_64F);
+	std::vector<cv::Mat> W(in_M.nPoses), V(in_M.nPoses);
+	for(int k = 0; k < in_M.nPoses; k++)
+	{
+		W[k] = cv::Mat::zeros(g, 6, CV_64F);
+		V[k] = cv::Mat::zeros(6, 6, CV_64F);
+	}
+	std::vector<double> AllX, AllY;
+	double sse = 0;
+	for(cbImage& Im : io_Res.images)
+	{
+		Im.reproj.resize(Im.pts.size());
+		for(cbSegment& s : Im.segs)
+		{
+			std::vector<cv::Point2d> Proj;
+			cv::Mat Jg, Jp;
+			cbProject(in_M, in_P, Im, s, Proj, &Jg, &Jp);
+			std::vector<double> ResX, ResY;
+			for(int k = 0; k < s.count; k++)
+			{
+				Im.reproj[s.first + k] = cv::Point2f(Proj[k]);
+				ResX.push_back(Im.pts[s.first + k].x - Proj[k].x);
+				ResY.push_back(Im.pts[s.first + k].y - Proj[k].y);
+				sse += ResX.back() * ResX.back() + ResY.back() * ResY.back();
+			}
+			s.errX = cbStdDev(ResX);
+			s.errY = cbStdDev(ResY);
+			AllX.insert(AllX.end(), ResX.begin(), ResX.end());
+			AllY.insert(AllY.end(), ResY.begin(), ResY.end());
+			S += Jg.t() * Jg;
+			W[s.pose] += Jg.t() * Jp;
+			V[s.pose] += Jp.t() * Jp;
+		}
+	}
+	for(int k = 0; k < in_M.nPoses; k++)
+		S -= W[k] * V[k].inv(cv::DECOMP_SVD) * W[k].t();
+	int dof = in_M.nRows - g - 6 * in_M.nPoses;
 	if(dof <= 0)
 		return false;
-	cv::Mat Cov = S.inv(cv::DECOMP_SVD) * (sse / dof);
+	cv::Mat Cov = S.inv(cv::DECOMP_SVD)(cv::Rect(0, 0, 8, 8)) * (sse / dof);
 	Cov = (Cov + Cov.t()) * 0.5;
 	io_Res.cov = cv::Matx<double, 8, 8>(Cov);
-	io_Res.errX = cbStdDev(ResX);
-	io_Res.errY = cbStdDev(ResY);
+	io_Res.errX = cbStdDev(AllX);
+	io_Res.errY = cbStdDev(AllY);
 	return cv::checkRange(Cov);
 }
 
@@ -203,16 +301,26 @@ static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, s
 	return Linked;
 }
 
+static void cbSetPose(cv::Mat& io_P, int in_iIndex, const cv::Vec3d& in_rvec, const cv::Vec3d& in_tvec)
+{
+	for(int k = 0; k < 3; k++)
+	{
+		io_P.at<double>(in_iIndex + k) = in_rvec[k];
+		io_P.at<double>(in_iIndex + 3 + k) = in_tvec[k];
+	}
+}
+
 static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight, const double* in_dSize,
 					int in_iImages, const int* in_iMask, cv::Size in_ImageSize,
 					const double* in_dX, const double* in_dY, int in_iType, cbResult& out_Res)
 {
-	std::vector<std::vector<cv::Point3f>> Boards(in_iBoards);
+	cbModel Model;
+	Model.images = &out_Res.images;
 	for(int j = 0; j < in_iBoards; j++)
 	{
 		if(in_iWidth[j] < 3 || in_iHeight[j] < 3 || in_dSize[j] <= 0)
 			return false;
-		Boards[j] = cbBoardPoints(in_iWidth[j], in_iHeight[j], in_dSize[j]);
+		Model.boards.push_back(cbBoardPoints(in_iWidth[j], in_iHeight[j], in_dSize[j]));
 	}
 
 	// Unpack the points: image after image, the found boards in board order.
@@ -227,11 +335,12 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 		{
 			if(in_iMask[i * in_iBoards + j] != 1)
 				continue;
-			int n = int(Boards[j].size());
-			Im.segs.push_back({j, int(Im.pts.size()), n, {}, {}, 0, 0});
+			int n = int(Model.boards[j].size());
+			Im.segs.push_back(cbSegment{j, int(Im.pts.size()), n});
 			for(int k = 0; k < n; k++, offset++)
 				Im.pts.emplace_back(float(in_dX[offset]), float(in_dY[offset]));
 			FoundCount[j]++;
+			Model.nRows += 2 * n;
 		}
 		iUsedImages += Im.segs.empty() ? 0 : 1;
 	}
@@ -239,130 +348,107 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 		return false;
 	out_Res.base = int(std::max_element(FoundCount.begin(), FoundCount.end()) - FoundCount.begin());
 
-	// Every found board is a view of its own in the first calibration.
-	cbViews Views;
+	// First calibration: every found board is a view of its own.
+	std::vector<std::vector<cv::Point3f>> Obj;
+	std::vector<std::vector<cv::Point2f>> Img;
 	for(const cbImage& Im : out_Res.images)
 		for(const cbSegment& s : Im.segs)
 		{
-			Views.obj.push_back(Boards[s.board]);
-			Views.img.emplace_back(Im.pts.begin() + s.first, Im.pts.begin() + s.first + s.count);
+			Obj.emplace_back(Model.boards[s.board].begin(), Model.boards[s.board].end());
+			Img.emplace_back(Im.pts.begin() + s.first, Im.pts.begin() + s.first + s.count);
 		}
-	const int flags = cv::CALIB_FIX_K3;
 	cv::Mat K, D, StdIn, StdEx, PerView;
+	std::vector<cv::Mat> R, T;
 	if(in_iType == CB_NATIVE)
-		cv::calibrateCamera(Views.obj, Views.img, in_ImageSize, K, D, Views.rvecs, Views.tvecs, flags);
+		cv::calibrateCamera(Obj, Img, in_ImageSize, K, D, R, T, cv::CALIB_FIX_K3);
 	else
-		cv::calibrateCamera(Views.obj, Views.img, in_ImageSize, K, D, Views.rvecs, Views.tvecs,
-							StdIn, StdEx, PerView, flags);
+		cv::calibrateCamera(Obj, Img, in_ImageSize, K, D, R, T, StdIn, StdEx, PerView, cv::CALIB_FIX_K3);
+	if(!cv::checkRange(K) || !cv::checkRange(D))
+		return false;
 	size_t v = 0;
 	for(cbImage& Im : out_Res.images)
 		for(cbSegment& s : Im.segs)
 		{
-			s.rvec = cv::Vec3d(Views.rvecs[v]);
-			s.tvec = cv::Vec3d(Views.tvecs[v++]);
+			s.rvec = cv::Vec3d(R[v]);
+			s.tvec = cv::Vec3d(T[v++]);
 		}
 
+	// Type 2 with boards seen together: the placed boards of an image share one pose in the
+	// base frame, each with its transition; a board never seen with them keeps its own pose.
 	std::vector<cv::Matx44d> M;
-	std::vector<bool> Linked;
-	if(in_iType == CB_NEW)
+	std::vector<bool> Linked(in_iBoards, false);
+	if(in_iType == CB_NEW && in_iBoards > 1)
 		Linked = cbTransitions(out_Res, in_iBoards, M);
-	if(std::count(Linked.begin(), Linked.end(), true) >= 2)
-	{
-		// One rigid object per image: the placed boards' points in the base frame, one pose.
-		cbViews Rig;
-		std::vector<int> RigImage;
-		for(int i = 0; i < in_iImages; i++)
-		{
-			std::vector<cv::Point3f> Obj;
-			std::vector<cv::Point2f> Img;
-			for(const cbSegment& s : out_Res.images[i].segs)
-			{
-				if(!Linked[s.board])
-					continue;
-				for(int k = 0; k < s.count; k++)
-				{
-					const cv::Point3f& P = Boards[s.board][k];
-					cv::Vec4d Q = M[s.board] * cv::Vec4d(P.x, P.y, P.z, 1);
-					Obj.emplace_back(float(Q[0]), float(Q[1]), float(Q[2]));
-					Img.push_back(out_Res.images[i].pts[s.first + k]);
-				}
-			}
-			if(Obj.empty())
-				continue;
-			Rig.obj.push_back(Obj);
-			Rig.img.push_back(Img);
-			RigImage.push_back(i);
-		}
-		if(Rig.obj.size() < 2)
-			return false;
-		cv::calibrateCamera(Rig.obj, Rig.img, in_ImageSize, K, D, Rig.rvecs, Rig.tvecs,
-							StdIn, StdEx, PerView, flags | cv::CALIB_USE_INTRINSIC_GUESS);
-		for(size_t r = 0; r < RigImage.size(); r++)
-		{
-			cbImage& Im = out_Res.images[RigImage[r]];
-			Im.rvec = cv::Vec3d(Rig.rvecs[r]);
-			Im.tvec = cv::Vec3d(Rig.tvecs[r]);
-			Im.posed = true;
-			cv::Matx44d P = cbToMatrix(Im.rvec, Im.tvec);
-			for(cbSegment& s : Im.segs)
-				if(Linked[s.board])
-					cbFromMatrix(P * M[s.board], s.rvec, s.tvec);
-		}
-		// A board never seen with a placed one keeps its own pose, refined with the final camera.
-		for(cbImage& Im : out_Res.images)
-			for(cbSegment& s : Im.segs)
-				if(!Linked[s.board])
-				{
-					std::vector<cv::Point2f> Img(Im.pts.begin() + s.first, Im.pts.begin() + s.first + s.count);
-					cv::solvePnP(Boards[s.board], Img, K, D, s.rvec, s.tvec, true);
-				}
-		out_Res.hasTransitions = true;
-		out_Res.transT.assign(in_iBoards, cv::Vec3d(0, 0, 0));
-		out_Res.transW.assign(in_iBoards, cv::Vec3d(0, 0, 0));
-		for(int j = 0; j < in_iBoards; j++)
-			if(Linked[j] && j != out_Res.base)
-				cbFromMatrix(M[j], out_Res.transW[j], out_Res.transT[j]);
-		Views = Rig;
-	}
-
-	if(!cv::checkRange(K) || !cv::checkRange(D) || K.at<double>(0, 0) <= 0 || K.at<double>(1, 1) <= 0)
-		return false;
-	out_Res.K = cv::Matx33d(K);
-	out_Res.dist = cv::Vec4d(D.at<double>(0), D.at<double>(1), D.at<double>(2), D.at<double>(3));
-
-	// Per image: the pose of its base board (or first found board) unless the rig gave one,
-	// the reprojected corners and one error pair per found board.
+	bool bRig = std::count(Linked.begin(), Linked.end(), true) >= 2;
+	if(!bRig)
+		Linked.assign(in_iBoards, false);
+	std::vector<int> TransIndex(in_iBoards, -1);
+	for(int j = 0; j < in_iBoards; j++)
+		if(Linked[j] && j != out_Res.base)
+			TransIndex[j] = Model.nTrans++;
 	for(cbImage& Im : out_Res.images)
 	{
-		if(Im.segs.empty())
-			continue;
-		if(!Im.posed)
-		{
-			const cbSegment* pRef = &Im.segs[0];
-			for(const cbSegment& s : Im.segs)
-				if(s.board == out_Res.base)
-					pRef = &s;
-			Im.rvec = pRef->rvec;
-			Im.tvec = pRef->tvec;
-			Im.posed = true;
-		}
-		Im.reproj.resize(Im.pts.size());
+		int iRigPose = -1;
 		for(cbSegment& s : Im.segs)
 		{
-			std::vector<cv::Point2f> Proj;
-			cv::projectPoints(Boards[s.board], s.rvec, s.tvec, K, cv::Mat(out_Res.dist), Proj);
-			std::vector<double> ResX, ResY;
-			for(int k = 0; k < s.count; k++)
-			{
-				Im.reproj[s.first + k] = Proj[k];
-				ResX.push_back(Im.pts[s.first + k].x - Proj[k].x);
-				ResY.push_back(Im.pts[s.first + k].y - Proj[k].y);
-			}
-			s.errX = cbStdDev(ResX);
-			s.errY = cbStdDev(ResY);
+			if(Linked[s.board] && iRigPose < 0)
+				iRigPose = Model.nPoses++;
+			s.pose = Linked[s.board] ? iRigPose : Model.nPoses++;
+			s.trans = TransIndex[s.board];
+			if(s.board == out_Res.base || (Im.pose < 0 && s.trans < 0))
+				Im.pose = s.pose;
 		}
+		if(Im.pose < 0 && !Im.segs.empty())
+			Im.pose = iRigPose;
 	}
-	return cbStatistics(Views, out_Res);
+
+	// Parameter vector from the first calibration; a rig pose starts from its first board.
+	int g = Model.Global();
+	cv::Mat P = cv::Mat::zeros(g + 6 * Model.nPoses, 1, CV_64F);
+	double Start[8] = {K.at<double>(0, 0), K.at<double>(1, 1), K.at<double>(0, 2), K.at<double>(1, 2),
+					   D.at<double>(0), D.at<double>(1), D.at<double>(2), D.at<double>(3)};
+	std::copy(Start, Start + 8, P.ptr<double>());
+	cv::Vec3d r, t;
+	for(int j = 0; j < in_iBoards; j++)
+		if(TransIndex[j] >= 0)
+		{
+			cbFromMatrix(M[j], r, t);
+			cbSetPose(P, 8 + 6 * TransIndex[j], r, t);
+		}
+	std::vector<bool> PoseSet(Model.nPoses, false);
+	for(const cbImage& Im : out_Res.images)
+		for(const cbSegment& s : Im.segs)
+			if(!PoseSet[s.pose])
+			{
+				cbFromMatrix(cbToMatrix(s.rvec, s.tvec) * cbInverse(Linked[s.board] ? M[s.board] : cv::Matx44d::eye()), r, t);
+				cbSetPose(P, g + 6 * s.pose, r, t);
+				PoseSet[s.pose] = true;
+			}
+
+	// Only the rig needs the joint refinement; otherwise the first calibration is the result.
+	if(bRig)
+		cv::LMSolver::create(cv::makePtr<cbModelCallback>(Model), 100)->run(P);
+	if(!cv::checkRange(P) || P.at<double>(0) <= 0 || P.at<double>(1) <= 0)
+		return false;
+
+	out_Res.K = cv::Matx33d(P.at<double>(0), 0, P.at<double>(2), 0, P.at<double>(1), P.at<double>(3), 0, 0, 1);
+	out_Res.dist = cv::Vec4d(P.at<double>(4), P.at<double>(5), P.at<double>(6), P.at<double>(7));
+	for(cbImage& Im : out_Res.images)
+		if(Im.pose >= 0)
+		{
+			Im.rvec = cv::Vec3d(P.rowRange(g + 6 * Im.pose, g + 6 * Im.pose + 3));
+			Im.tvec = cv::Vec3d(P.rowRange(g + 6 * Im.pose + 3, g + 6 * Im.pose + 6));
+		}
+	out_Res.hasTransitions = bRig;
+	out_Res.transT.assign(in_iBoards, cv::Vec3d(0, 0, 0));
+	out_Res.transW.assign(in_iBoards, cv::Vec3d(0, 0, 0));
+	for(int j = 0; j < in_iBoards; j++)
+		if(TransIndex[j] >= 0)
+		{
+			out_Res.transW[j] = cv::Vec3d(P.rowRange(8 + 6 * TransIndex[j], 11 + 6 * TransIndex[j]));
+			out_Res.transT[j] = cv::Vec3d(P.rowRange(11 + 6 * TransIndex[j], 14 + 6 * TransIndex[j]));
+		}
+	return cbStatistics(Model, P, out_Res);
 }
 
 CB_EXPORT int cbCalibrate(int in_iBoardCount, int* in_iBoardWidth, int* in_iBoardHeight, double* in_dFieldSize,
@@ -388,9 +474,8 @@ CB_EXPORT int cbCalibrate(int in_iBoardCount, int* in_iBoardWidth, int* in_iBoar
 		g_Result = Res;
 		return 1;
 	}
-	catch(const cv::Exception& e)
+	catch(const cv::Exception&)
 	{
-		fprintf(stderr, "DEBUG %s\n", e.what());
 		return 0;
 	}
 }
@@ -485,8 +570,8 @@ CB_EXPORT int cbGetExtrinsicPars(double* out_dTransVect, double* out_dRotationVe
 	for(size_t i = 0; i < g_Result.images.size(); i++)
 		for(int k = 0; k < 3; k++)
 		{
-			out_dTransVect[3 * i + k] = g_Result.images[i].posed ? g_Result.images[i].tvec[k] : 0;
-			out_dRotationVect[3 * i + k] = g_Result.images[i].posed ? g_Result.images[i].rvec[k] : 0;
+			out_dTransVect[3 * i + k] = g_Result.images[i].pose >= 0 ? g_Result.images[i].tvec[k] : 0;
+			out_dRotationVect[3 * i + k] = g_Result.images[i].pose >= 0 ? g_Result.images[i].rvec[k] : 0;
 		}
 	return 1;
 }
@@ -496,7 +581,7 @@ CB_EXPORT int cbGetExtrinsicImagePars(int in_iImageId, double* out_TransVect, do
 									  double* out_InverseExtrinsicMat)
 {
 	if(!g_Result.status || in_iImageId < 0 || in_iImageId >= int(g_Result.images.size())
-		|| !g_Result.images[in_iImageId].posed)
+		|| g_Result.images[in_iImageId].pose < 0)
 		return 0;
 	try
 	{
