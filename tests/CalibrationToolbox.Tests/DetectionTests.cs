@@ -1,0 +1,175 @@
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace CalibrationToolbox.Tests
+{
+	/// <summary>The main window, opened as the program opens it, with its image steps reachable.</summary>
+	class TestForm : CalibrationForm
+	{
+		public TestForm() : base(TestData.SaveLanguage("en-US")) { }
+
+		public bool Add(string path)
+		{
+			bool duplicate;
+			return AddImage(path, true, false, out duplicate);
+		}
+
+		public void Remove(int index) { RemoveImage(index); }
+
+		public T Get<T>(string field)
+		{
+			return (T)typeof(CalibrationForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+		}
+
+		public void Call(string method, params object[] args)
+		{
+			typeof(CalibrationForm).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
+		}
+
+		/// <summary>Closes without the save question.</summary>
+		public void Discard()
+		{
+			typeof(CalibrationForm).GetField("bSaveUpdate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, false);
+			Close();
+			Dispose();
+		}
+	}
+
+	public class DetectionTests
+	{
+		public DetectionTests()
+		{
+			TestData.ClearImages();
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, new int[] { 9 }, new int[] { 6 }));
+			Assert.Equal(1, CalibrationForm.cbSetFieldSize(1, new double[] { 30 }));
+		}
+
+		static string Path0()
+		{
+			StringBuilder sb = new StringBuilder(2048);
+			CalibrationForm.cbGetImagePath(0, sb);
+			return sb.ToString();
+		}
+
+		[Fact]
+		public void AddDetectAndRemoveImagesThroughTheWindow()
+		{
+			string board = TestData.SaveBoard("board.png");
+			string blank = TestData.SaveBlank("blank.png");
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				Assert.True(form.Add(board));
+				Assert.True(form.Add(blank));
+				Assert.Equal(2, tree.Nodes.Count);
+
+				form.DetectImage(tree.Nodes[0]);
+				form.DetectImage(tree.Nodes[1]);
+				Assert.Equal(form.Get<Color>("m_DetectedColor"), tree.Nodes[0].ForeColor);
+				Assert.Equal(form.Get<Color>("m_UndetectedColor"), tree.Nodes[1].ForeColor);
+				Assert.Equal(1, CalibrationForm.cbGetImageStatus(0));
+				Assert.Equal(0, CalibrationForm.cbGetImageStatus(1));
+				double[] x = null, y = null;
+				Assert.True(form.Get<CalibPictureBox>("PicBox").GetDetectedPoints(ref x, ref y, 0));
+				Assert.Equal(40, x.Length);
+
+				// Removing the first image moves the second into its place everywhere.
+				form.Remove(0);
+				Assert.Equal(1, tree.Nodes.Count);
+				Assert.Equal("blank.png", tree.Nodes[0].Text);
+				Assert.Equal(blank, Path0());
+				Assert.Equal(0, CalibrationForm.cbGetImageStatus(0));
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
+		public void RefusedImagesSetTheirFlags()
+		{
+			Assert.Equal("", Path0());
+			string text = TestData.File("text.png");
+			File.WriteAllText(text, "not an image");
+			Assert.Equal(0, CalibrationForm.cbAddImage(text));
+			Assert.Equal(1, CalibrationForm.cbGetBadImageFormatFlag());
+			Assert.Equal(0, CalibrationForm.cbGetBadImageSizeFlag());
+
+			Assert.Equal(1, CalibrationForm.cbAddImage(TestData.SaveBoard("board.png")));
+			Assert.Equal(0, CalibrationForm.cbGetBadImageFormatFlag());
+			Assert.Equal(0, CalibrationForm.cbAddImage(TestData.SaveBlank("small.png", 200, 150)));
+			Assert.Equal(1, CalibrationForm.cbGetBadImageSizeFlag());
+			Assert.Equal(0, CalibrationForm.cbGetBadImageFormatFlag());
+		}
+
+		[Fact]
+		public void BoardSizesNeedTwoSidesOfTwoOrMoreAndOneOddSide()
+		{
+			Assert.Equal(0, CalibrationForm.cbSetBoardSize(2, new int[] { 9, 6 }, new int[] { 6, 6 }));
+			Assert.Equal(0, CalibrationForm.cbSetBoardSize(1, new int[] { 1 }, new int[] { 6 }));
+			Assert.Equal(1, CalibrationForm.cbGetBoardCount());
+			Assert.Equal(0, CalibrationForm.cbSetFieldSize(1, new double[] { 0 }));
+			Assert.Equal(30.0, CalibrationForm.cbGetFieldSize(0));
+
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(2, new int[] { 9, 5 }, new int[] { 6, 4 }));
+			Assert.Equal(2, CalibrationForm.cbGetBoardCount());
+			Assert.Equal(5, CalibrationForm.cbGetBoardWidth(1));
+			Assert.Equal(4, CalibrationForm.cbGetBoardHeight(1));
+			Assert.Equal(30.0, CalibrationForm.cbGetFieldSize(0));
+		}
+
+		[Fact]
+		public void EveryMethodAndResizeModeFindsTheCornersInRowOrder()
+		{
+			Assert.Equal(1, CalibrationForm.cbAddImage(TestData.SaveBoard("board.png", 640, 480)));
+			for (int method = 0; method < 4; method++)
+				for (int resize = 0; resize < 3; resize++)
+				{
+					int[] mask = new int[1];
+					Assert.True(1 == CalibrationForm.cbObjectDetect(0, method, resize, mask), "method " + method + " resize " + resize);
+					Assert.Equal(1, mask[0]);
+
+					int[] counts = new int[1], w = new int[1], h = new int[1], found = new int[1];
+					double[] x = new double[40], y = new double[40];
+					Assert.Equal(1, CalibrationForm.cbGetDetectionInfo(1, 0, new int[] { 0 }, counts, w, h, x, y, found));
+					Assert.Equal(40, counts[0]);
+					Assert.Equal(640, w[0]);
+					Assert.Equal(1, found[0]);
+					// 8 corners a row, 30 px apart; the rows 30 px apart.
+					Assert.Equal(30.0, System.Math.Abs(x[1] - x[0]), 0);
+					Assert.Equal(0.0, y[1] - y[0], 0);
+					Assert.Equal(30.0, System.Math.Abs(y[8] - y[0]), 0);
+					Assert.Equal(210.0, System.Math.Abs(x[7] - x[0]), 0);
+				}
+		}
+
+		[Fact]
+		public void VideoFramesBecomeImagesThatShowAndDetect()
+		{
+			Bitmap[] frames = new Bitmap[6];
+			for (int i = 0; i < frames.Length; i++)
+				frames[i] = TestData.Board(320, 240, 9, 6, 20, 40 + i * 4, 40);
+			string avi = TestData.SaveAvi("board.avi", frames);
+
+			Assert.Equal(6, CalibrationForm.cbGetFrameCount(avi));
+			Assert.Equal(3, CalibrationForm.cbLoadVideo(avi, 2));
+			Assert.Equal(avi, Path0());
+			int size = CalibrationForm.cbGetFrameSize();
+			byte[] bmp = new byte[size];
+			Assert.Equal(size, CalibrationForm.cbGetFrame(2, bmp));
+			using (Bitmap frame = new Bitmap(new MemoryStream(bmp)))
+				Assert.Equal(new Size(320, 240), frame.Size);
+
+			int[] mask = new int[1];
+			Assert.Equal(1, CalibrationForm.cbObjectDetect(2, 2, 0, mask));
+			Assert.True(CalibrationForm.cbGetFrameCount(TestData.File("none.avi")) <= 0);
+		}
+	}
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Xunit;
+
+// The native modules keep one global state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CalibrationToolbox.Tests
+{
+	/// <summary>
+	/// Images, videos and views that the tests make, and the program's state reset between tests.
+	/// </summary>
+	static class TestData
+	{
+		public static readonly string Dir = Path.Combine(Path.GetTempPath(), "cbtests_" + System.Diagnostics.Process.GetCurrentProcess().Id);
+
+		public static string File(string name)
+		{
+			Directory.CreateDirectory(Dir);
+			return Path.Combine(Dir, name);
+		}
+
+		/// <summary>A flat chessboard of squaresX x squaresY squares of sq pixels with a white margin.</summary>
+		public static Bitmap Board(int width, int height, int squaresX, int squaresY, int sq, int left, int top)
+		{
+			Bitmap b = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				g.Clear(Color.White);
+				for (int r = 0; r < squaresY; r++)
+					for (int c = 0; c < squaresX; c++)
+						if ((r + c) % 2 == 0)
+							g.FillRectangle(Brushes.Black, left + c * sq, top + r * sq, sq, sq);
+			}
+			return b;
+		}
+
+		public static string SaveBoard(string name, int width = 400, int height = 300)
+		{
+			string path = File(name);
+			using (Bitmap b = Board(width, height, 9, 6, 30, 65, 60))
+				b.Save(path, ImageFormat.Png);
+			return path;
+		}
+
+		public static string SaveBlank(string name, int width = 400, int height = 300)
+		{
+			string path = File(name);
+			using (Bitmap b = new Bitmap(width, height))
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				g.Clear(Color.Gray);
+				b.Save(path, ImageFormat.Png);
+			}
+			return path;
+		}
+
+		/// <summary>An uncompressed AVI (RIFF, 24-bit DIB frames) of the given frames.</summary>
+		public static string SaveAvi(string name, Bitmap[] frames)
+		{
+			int w = frames[0].Width, h = frames[0].Height, frameSize = w * h * 3;
+			string path = File(name);
+			using (BinaryWriter o = new BinaryWriter(System.IO.File.Create(path)))
+			{
+				Action<string> four = s => o.Write(Encoding.ASCII.GetBytes(s));
+				int movi = 4 + frames.Length * (8 + frameSize);
+				int hdrl = 4 + (8 + 56) + (8 + 4 + (8 + 56) + (8 + 40));
+				four("RIFF"); o.Write(4 + (8 + hdrl) + (8 + movi) + (8 + 16 * frames.Length)); four("AVI ");
+				four("LIST"); o.Write(hdrl); four("hdrl");
+				four("avih"); o.Write(56);
+				foreach (int v in new int[] { 200000, 0, 0, 0x10, frames.Length, 0, 1, frameSize, w, h, 0, 0, 0, 0 }) o.Write(v);
+				four("LIST"); o.Write(4 + (8 + 56) + (8 + 40)); four("strl");
+				four("strh"); o.Write(56); four("vids"); four("DIB ");
+				foreach (int v in new int[] { 0, 0, 0, 1, 5, 0, frames.Length, frameSize, -1, 0 }) o.Write(v);
+				o.Write((short)0); o.Write((short)0); o.Write((short)w); o.Write((short)h);
+				four("strf"); o.Write(40);
+				o.Write(40); o.Write(w); o.Write(h); o.Write((short)1); o.Write((short)24); o.Write(0); o.Write(frameSize); o.Write(0); o.Write(0); o.Write(0); o.Write(0);
+				four("LIST"); o.Write(movi); four("movi");
+				foreach (Bitmap f in frames)
+				{
+					four("00db"); o.Write(frameSize);
+					for (int y = h - 1; y >= 0; y--)
+						for (int x = 0; x < w; x++)
+						{
+							Color c = f.GetPixel(x, y);
+							o.Write(c.B); o.Write(c.G); o.Write(c.R);
+						}
+				}
+				four("idx1"); o.Write(16 * frames.Length);
+				for (int i = 0; i < frames.Length; i++)
+				{
+					four("00db"); o.Write(0x10); o.Write(4 + i * (8 + frameSize)); o.Write(frameSize);
+				}
+			}
+			return path;
+		}
+
+		/// <summary>Removes every image the detection module holds.</summary>
+		public static void ClearImages()
+		{
+			StringBuilder sb = new StringBuilder(2048);
+			for (;;)
+			{
+				CalibrationForm.cbGetImagePath(0, sb);
+				if (sb.ToString() == "") break;
+				CalibrationForm.cbRemoveImage(0);
+			}
+		}
+
+		/// <summary>Points settings at a test folder with the language already chosen.</summary>
+		public static string SaveLanguage(string language)
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Dir, "config"));
+			string appDir = AppDomain.CurrentDomain.BaseDirectory;
+			SettingsReader settings = new SettingsReader(appDir);
+			string file = (string)typeof(SettingsReader).GetField("m_sSettingsFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(settings);
+			System.IO.File.WriteAllLines(file, new string[] { "", language });
+			GC.SuppressFinalize(settings);
+			return appDir;
+		}
+
+		/// <summary>
+		/// Corners of a W x H squares board (row-major, W-1 per row) seen by a pinhole camera with
+		/// radial distortion k1: rotation rx, ry about the axes, translation tx, ty, tz.
+		/// </summary>
+		public static void Project(int w, int h, double size, double rx, double ry, double tx, double ty, double tz,
+			double f, double cx, double cy, double k1, double[] outX, double[] outY, int offset)
+		{
+			double cxr = Math.Cos(rx), sxr = Math.Sin(rx), cyr = Math.Cos(ry), syr = Math.Sin(ry);
+			int k = offset;
+			for (int r = 0; r < h - 1; r++)
+				for (int c = 0; c < w - 1; c++, k++)
+				{
+					double X = c * size, Y = r * size;
+					// R = Ry * Rx
+					double x1 = X, y1 = cxr * Y, z1 = sxr * Y;
+					double x2 = cyr * x1 + syr * z1 + tx, y2 = y1 + ty, z2 = -syr * x1 + cyr * z1 + tz;
+					double xn = x2 / z2, yn = y2 / z2, d = 1 + k1 * (xn * xn + yn * yn);
+					outX[k] = f * xn * d + cx;
+					outY[k] = f * yn * d + cy;
+				}
+		}
+	}
+}
