@@ -3,6 +3,7 @@
 #include <cmath>
 #include <vector>
 #include <opencv2/core.hpp>
+#include <opencv2/core/affine.hpp>
 #include <opencv2/calib3d.hpp>
 
 #define CB_EXPORT extern "C" __attribute__((visibility("default")))
@@ -15,17 +16,17 @@ struct cbSegment
 {
 	int board, first, count;
 	int pose = -1, trans = -1;		// model pose and transition (-1: none) that place it
-	cv::Vec3d rvec, tvec;			// its own pose from the first calibration
+	cv::Affine3d own;				// its own pose from the first calibration
 	double errX = 0, errY = 0;
 };
 
 struct cbImage
 {
 	std::vector<cbSegment> segs;
-	std::vector<cv::Point2f> pts;		// detected corners, in the order they came in
-	std::vector<cv::Point2f> reproj;	// reprojected corners, same order
+	std::vector<cv::Point2d> pts;		// detected corners, in the order they came in
+	std::vector<cv::Point2d> reproj;	// reprojected corners, same order
 	int pose = -1;						// model pose of its base board (or rig, or first found board)
-	cv::Vec3d rvec, tvec;
+	cv::Affine3d camera;				// that pose: base (or first found) board frame -> camera
 };
 
 struct cbResult
@@ -38,7 +39,7 @@ struct cbResult
 	double errX = 0, errY = 0;
 	std::vector<cbImage> images;
 	bool hasTransitions = false;
-	std::vector<cv::Vec3d> transT, transW;	// per board, relative to the base template
+	std::vector<cv::Vec6d> trans;		// per board rvec, tvec relative to the base template
 };
 
 static cbResult g_Result;
@@ -63,75 +64,34 @@ static std::vector<cv::Point3d> cbBoardPoints(int in_iWidth, int in_iHeight, dou
 	return Points;
 }
 
-static cv::Matx44d cbToMatrix(const cv::Vec3d& in_rvec, const cv::Vec3d& in_tvec)
-{
-	cv::Matx33d R;
-	cv::Rodrigues(in_rvec, R);
-	return cv::Matx44d(R(0, 0), R(0, 1), R(0, 2), in_tvec[0],
-					   R(1, 0), R(1, 1), R(1, 2), in_tvec[1],
-					   R(2, 0), R(2, 1), R(2, 2), in_tvec[2],
-					   0, 0, 0, 1);
-}
-
-static void cbFromMatrix(const cv::Matx44d& in_M, cv::Vec3d& out_rvec, cv::Vec3d& out_tvec)
-{
-	cv::Matx33d R = in_M.get_minor<3, 3>(0, 0);
-	cv::Rodrigues(R, out_rvec);
-	out_tvec = cv::Vec3d(in_M(0, 3), in_M(1, 3), in_M(2, 3));
-}
-
-static cv::Matx44d cbInverse(const cv::Matx44d& in_M)
-{
-	cv::Matx33d Rt = in_M.get_minor<3, 3>(0, 0).t();
-	cv::Vec3d t = -(Rt * cv::Vec3d(in_M(0, 3), in_M(1, 3), in_M(2, 3)));
-	return cv::Matx44d(Rt(0, 0), Rt(0, 1), Rt(0, 2), t[0],
-					   Rt(1, 0), Rt(1, 1), Rt(1, 2), t[1],
-					   Rt(2, 0), Rt(2, 1), Rt(2, 2), t[2],
-					   0, 0, 0, 1);
-}
-
 // Mean of rigid motions: translations averaged, the summed rotation projected back onto SO(3).
-static cv::Matx44d cbAverage(const std::vector<cv::Matx44d>& in_Motions)
+static cv::Affine3d cbAverage(const std::vector<cv::Affine3d>& in_Motions)
 {
 	cv::Matx33d Rsum = cv::Matx33d::zeros();
 	cv::Vec3d tsum(0, 0, 0);
-	for(const cv::Matx44d& M : in_Motions)
+	for(const cv::Affine3d& M : in_Motions)
 	{
-		Rsum += M.get_minor<3, 3>(0, 0);
-		tsum += cv::Vec3d(M(0, 3), M(1, 3), M(2, 3));
+		Rsum += M.rotation();
+		tsum += M.translation() * (1.0 / in_Motions.size());
 	}
-	cv::Mat w, u, vt;
-	cv::SVD::compute(cv::Mat(Rsum), w, u, vt);
+	cv::Matx31d w;
+	cv::Matx33d u, vt;
+	cv::SVD::compute(Rsum, w, u, vt);
 	if(cv::determinant(u * vt) < 0)
-	{
-		cv::Mat Last = u.col(2);
-		Last *= -1;
-	}
-	cv::Matx33d R(cv::Mat(u * vt));
-	tsum *= 1.0 / in_Motions.size();
-	return cv::Matx44d(R(0, 0), R(0, 1), R(0, 2), tsum[0],
-					   R(1, 0), R(1, 1), R(1, 2), tsum[1],
-					   R(2, 0), R(2, 1), R(2, 2), tsum[2],
-					   0, 0, 0, 1);
+		u = u * cv::Matx33d::diag(cv::Vec3d(1, 1, -1));
+	return cv::Affine3d(cv::Matx33d(u * vt), tsum);
 }
 
-// Sample standard deviation.
 static double cbStdDev(const std::vector<double>& in_Values)
 {
-	if(in_Values.size() < 2)
-		return 0;
-	double mean = 0, sum = 0;
-	for(double v : in_Values)
-		mean += v;
-	mean /= in_Values.size();
-	for(double v : in_Values)
-		sum += (v - mean) * (v - mean);
-	return std::sqrt(sum / (in_Values.size() - 1));
+	cv::Scalar Mean, Dev;
+	cv::meanStdDev(in_Values, Mean, Dev);
+	return Dev[0];
 }
 
 // Projects one observation with the parameters in_P; out_Jg gets the derivatives by the
 // intrinsics and transitions (Global() columns), out_Jp those by its pose (6 columns).
-static void cbProject(const cbModel& in_M, const cv::Mat& in_P, const cbImage& in_Im, const cbSegment& in_S,
+static void cbProject(const cbModel& in_M, const cv::Mat& in_P, const cbSegment& in_S,
 					  std::vector<cv::Point2d>& out_Proj, cv::Mat* out_Jg, cv::Mat* out_Jp)
 {
 	const double* p = in_P.ptr<double>();
@@ -190,7 +150,7 @@ struct cbModelCallback : public cv::LMSolver::Callback
 			{
 				std::vector<cv::Point2d> Proj;
 				cv::Mat Jg, Jp;
-				cbProject(M, P, Im, s, Proj, J.empty() ? nullptr : &Jg, J.empty() ? nullptr : &Jp);
+				cbProject(M, P, s, Proj, J.empty() ? nullptr : &Jg, J.empty() ? nullptr : &Jp);
 				for(int k = 0; k < s.count; k++)
 				{
 					Err.at<double>(row + 2 * k) = Proj[k].x - Im.pts[s.first + k].x;
@@ -230,11 +190,11 @@ static bool cbStatistics(const cbModel& in_M, const cv::Mat& in_P, cbResult& io_
 		{
 			std::vector<cv::Point2d> Proj;
 			cv::Mat Jg, Jp;
-			cbProject(in_M, in_P, Im, s, Proj, &Jg, &Jp);
+			cbProject(in_M, in_P, s, Proj, &Jg, &Jp);
 			std::vector<double> ResX, ResY;
 			for(int k = 0; k < s.count; k++)
 			{
-				Im.reproj[s.first + k] = cv::Point2f(Proj[k]);
+				Im.reproj[s.first + k] = Proj[k];
 				ResX.push_back(Im.pts[s.first + k].x - Proj[k].x);
 				ResY.push_back(Im.pts[s.first + k].y - Proj[k].y);
 				sse += ResX.back() * ResX.back() + ResY.back() * ResY.back();
@@ -264,10 +224,10 @@ static bool cbStatistics(const cbModel& in_M, const cv::Mat& in_P, cbResult& io_
 // Type 2: every board other than the base gets one fixed motion into the base frame, averaged
 // over the images where it is seen together with a board already placed (the base first).
 // Returns, per board, whether it could be placed.
-static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, std::vector<cv::Matx44d>& out_M)
+static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, std::vector<cv::Affine3d>& out_M)
 {
 	std::vector<bool> Linked(in_iBoards, false);
-	out_M.assign(in_iBoards, cv::Matx44d::eye());
+	out_M.assign(in_iBoards, cv::Affine3d::Identity());
 	Linked[in_Res.base] = true;
 	for(bool bGrown = true; bGrown; )
 	{
@@ -278,7 +238,7 @@ static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, s
 			{
 				if(!Linked[a])
 					continue;
-				std::vector<cv::Matx44d> Motions;	// board b frame -> base frame, one per image
+				std::vector<cv::Affine3d> Motions;	// board b frame -> base frame, one per image
 				for(const cbImage& Im : in_Res.images)
 				{
 					const cbSegment *pA = nullptr, *pB = nullptr;
@@ -288,7 +248,7 @@ static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, s
 						if(s.board == b) pB = &s;
 					}
 					if(pA && pB)
-						Motions.push_back(out_M[a] * cbInverse(cbToMatrix(pA->rvec, pA->tvec)) * cbToMatrix(pB->rvec, pB->tvec));
+						Motions.push_back(out_M[a] * pA->own.inv() * pB->own);
 				}
 				if(!Motions.empty())
 				{
@@ -301,13 +261,17 @@ static std::vector<bool> cbTransitions(const cbResult& in_Res, int in_iBoards, s
 	return Linked;
 }
 
-static void cbSetPose(cv::Mat& io_P, int in_iIndex, const cv::Vec3d& in_rvec, const cv::Vec3d& in_tvec)
+// A motion in the parameter vector: rvec then tvec from in_iIndex on.
+static void cbSetPose(cv::Mat& io_P, int in_iIndex, const cv::Affine3d& in_M)
 {
-	for(int k = 0; k < 3; k++)
-	{
-		io_P.at<double>(in_iIndex + k) = in_rvec[k];
-		io_P.at<double>(in_iIndex + 3 + k) = in_tvec[k];
-	}
+	cv::Mat(in_M.rvec()).copyTo(io_P.rowRange(in_iIndex, in_iIndex + 3));
+	cv::Mat(in_M.translation()).copyTo(io_P.rowRange(in_iIndex + 3, in_iIndex + 6));
+}
+
+static cv::Affine3d cbGetPose(const cv::Mat& in_P, int in_iIndex)
+{
+	return cv::Affine3d(cv::Vec3d(in_P.rowRange(in_iIndex, in_iIndex + 3)),
+						cv::Vec3d(in_P.rowRange(in_iIndex + 3, in_iIndex + 6)));
 }
 
 static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight, const double* in_dSize,
@@ -338,7 +302,7 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 			int n = int(Model.boards[j].size());
 			Im.segs.push_back(cbSegment{j, int(Im.pts.size()), n});
 			for(int k = 0; k < n; k++, offset++)
-				Im.pts.emplace_back(float(in_dX[offset]), float(in_dY[offset]));
+				Im.pts.emplace_back(in_dX[offset], in_dY[offset]);
 			FoundCount[j]++;
 			Model.nRows += 2 * n;
 		}
@@ -369,13 +333,13 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 	for(cbImage& Im : out_Res.images)
 		for(cbSegment& s : Im.segs)
 		{
-			s.rvec = cv::Vec3d(R[v]);
-			s.tvec = cv::Vec3d(T[v++]);
+			s.own = cv::Affine3d(cv::Vec3d(R[v]), cv::Vec3d(T[v]));
+			v++;
 		}
 
 	// Type 2 with boards seen together: the placed boards of an image share one pose in the
 	// base frame, each with its transition; a board never seen with them keeps its own pose.
-	std::vector<cv::Matx44d> M;
+	std::vector<cv::Affine3d> M;
 	std::vector<bool> Linked(in_iBoards, false);
 	if(in_iType == CB_NEW && in_iBoards > 1)
 		Linked = cbTransitions(out_Res, in_iBoards, M);
@@ -395,10 +359,10 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 				iRigPose = Model.nPoses++;
 			s.pose = Linked[s.board] ? iRigPose : Model.nPoses++;
 			s.trans = TransIndex[s.board];
-			if(s.board == out_Res.base || (Im.pose < 0 && s.trans < 0))
+			if(s.board == out_Res.base || Im.pose < 0)
 				Im.pose = s.pose;
 		}
-		if(Im.pose < 0 && !Im.segs.empty())
+		if(iRigPose >= 0)
 			Im.pose = iRigPose;
 	}
 
@@ -408,20 +372,15 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 	double Start[8] = {K.at<double>(0, 0), K.at<double>(1, 1), K.at<double>(0, 2), K.at<double>(1, 2),
 					   D.at<double>(0), D.at<double>(1), D.at<double>(2), D.at<double>(3)};
 	std::copy(Start, Start + 8, P.ptr<double>());
-	cv::Vec3d r, t;
 	for(int j = 0; j < in_iBoards; j++)
 		if(TransIndex[j] >= 0)
-		{
-			cbFromMatrix(M[j], r, t);
-			cbSetPose(P, 8 + 6 * TransIndex[j], r, t);
-		}
+			cbSetPose(P, 8 + 6 * TransIndex[j], M[j]);
 	std::vector<bool> PoseSet(Model.nPoses, false);
 	for(const cbImage& Im : out_Res.images)
 		for(const cbSegment& s : Im.segs)
 			if(!PoseSet[s.pose])
 			{
-				cbFromMatrix(cbToMatrix(s.rvec, s.tvec) * cbInverse(Linked[s.board] ? M[s.board] : cv::Matx44d::eye()), r, t);
-				cbSetPose(P, g + 6 * s.pose, r, t);
+				cbSetPose(P, g + 6 * s.pose, Linked[s.board] ? s.own * M[s.board].inv() : s.own);
 				PoseSet[s.pose] = true;
 			}
 
@@ -435,19 +394,12 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 	out_Res.dist = cv::Vec4d(P.at<double>(4), P.at<double>(5), P.at<double>(6), P.at<double>(7));
 	for(cbImage& Im : out_Res.images)
 		if(Im.pose >= 0)
-		{
-			Im.rvec = cv::Vec3d(P.rowRange(g + 6 * Im.pose, g + 6 * Im.pose + 3));
-			Im.tvec = cv::Vec3d(P.rowRange(g + 6 * Im.pose + 3, g + 6 * Im.pose + 6));
-		}
+			Im.camera = cbGetPose(P, g + 6 * Im.pose);
 	out_Res.hasTransitions = bRig;
-	out_Res.transT.assign(in_iBoards, cv::Vec3d(0, 0, 0));
-	out_Res.transW.assign(in_iBoards, cv::Vec3d(0, 0, 0));
+	out_Res.trans.assign(in_iBoards, cv::Vec6d::all(0));
 	for(int j = 0; j < in_iBoards; j++)
 		if(TransIndex[j] >= 0)
-		{
-			out_Res.transW[j] = cv::Vec3d(P.rowRange(8 + 6 * TransIndex[j], 11 + 6 * TransIndex[j]));
-			out_Res.transT[j] = cv::Vec3d(P.rowRange(11 + 6 * TransIndex[j], 14 + 6 * TransIndex[j]));
-		}
+			out_Res.trans[j] = cv::Vec6d(P.rowRange(8 + 6 * TransIndex[j], 14 + 6 * TransIndex[j]));
 	return cbStatistics(Model, P, out_Res);
 }
 
@@ -553,7 +505,7 @@ CB_EXPORT int cbGetReprojectionPoints(int in_iImageId, double* out_dRepX, double
 {
 	if(!g_Result.status || in_iImageId < 0 || in_iImageId >= int(g_Result.images.size()))
 		return 0;
-	const std::vector<cv::Point2f>& Reproj = g_Result.images[in_iImageId].reproj;
+	const std::vector<cv::Point2d>& Reproj = g_Result.images[in_iImageId].reproj;
 	for(size_t k = 0; k < Reproj.size(); k++)
 	{
 		out_dRepX[k] = Reproj[k].x;
@@ -570,8 +522,9 @@ CB_EXPORT int cbGetExtrinsicPars(double* out_dTransVect, double* out_dRotationVe
 	for(size_t i = 0; i < g_Result.images.size(); i++)
 		for(int k = 0; k < 3; k++)
 		{
-			out_dTransVect[3 * i + k] = g_Result.images[i].pose >= 0 ? g_Result.images[i].tvec[k] : 0;
-			out_dRotationVect[3 * i + k] = g_Result.images[i].pose >= 0 ? g_Result.images[i].rvec[k] : 0;
+			const cbImage& Im = g_Result.images[i];
+			out_dTransVect[3 * i + k] = Im.pose >= 0 ? Im.camera.translation()[k] : 0;
+			out_dRotationVect[3 * i + k] = Im.pose >= 0 ? Im.camera.rvec()[k] : 0;
 		}
 	return 1;
 }
@@ -586,7 +539,7 @@ CB_EXPORT int cbGetExtrinsicImagePars(int in_iImageId, double* out_TransVect, do
 	try
 	{
 		const cbImage& Im = g_Result.images[in_iImageId];
-		cv::Matx44d M = cbToMatrix(Im.rvec, Im.tvec), Inv = cbInverse(M);
+		cv::Matx44d M = Im.camera.matrix, Inv = Im.camera.inv().matrix;
 		for(int r = 0; r < 3; r++)
 		{
 			out_TransVect[r] = M(r, 3);
@@ -624,11 +577,11 @@ CB_EXPORT int cbGetTransitionPars(double* out_dTransVect, double* out_dRotVect)
 {
 	if(!g_Result.status || !g_Result.hasTransitions)
 		return 0;
-	for(size_t j = 0; j < g_Result.transT.size(); j++)
+	for(size_t j = 0; j < g_Result.trans.size(); j++)
 		for(int k = 0; k < 3; k++)
 		{
-			out_dTransVect[3 * j + k] = g_Result.transT[j][k];
-			out_dRotVect[3 * j + k] = g_Result.transW[j][k];
+			out_dRotVect[3 * j + k] = g_Result.trans[j][k];
+			out_dTransVect[3 * j + k] = g_Result.trans[j][3 + k];
 		}
 	return 1;
 }

@@ -146,3 +146,35 @@ namespace CalibrationToolbox.Tests
 		}
 	}
 }
+
+namespace CalibrationToolbox.Tests
+{
+	using System.Windows.Forms;
+
+	/// <summary>Answers the next modal dialog of type T once it is shown.</summary>
+	static class Dialogs
+	{
+		public static void Answer<T>(Action<T> answer) where T : Form
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f is T && f.Visible)
+					{
+						timer.Stop();
+						timer.Dispose();
+						answer((T)f);
+						return;
+					}
+			};
+			timer.Start();
+		}
+
+		public static C Control<C>(Form form, string name)
+		{
+			return (C)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Resources;
+using System.Windows.Forms;
+using Xunit;
+
+namespace CalibrationToolbox.Tests
+{
+	public class WindowTests
+	{
+		static readonly ResourceManager rm = new ResourceManager("CalibrationToolbox.myRes", typeof(FieldSize).Assembly);
+
+		[Fact]
+		public void FirstStartStoresTheChosenLanguage()
+		{
+			string appDir = TestData.SaveLanguage("");
+			Dialogs.Answer<SelectLanguage>(d =>
+			{
+				Dialogs.Control<RadioButton>(d, "RussianRadio").Checked = true;
+				Dialogs.Control<Button>(d, "OK_but").PerformClick();
+			});
+			CalibrationForm form = new CalibrationForm(appDir);
+			try
+			{
+				Assert.Equal("ru-RU", Dialogs.Control<CultureInfo>(form, "culture").Name);
+				Assert.Equal("ru-RU", Dialogs.Control<SettingsReader>(form, "MySettings").GetSelLanguage());
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		[Fact]
+		public void LanguageMenuReloadsTheTextsInRussian()
+		{
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				CultureInfo ru = new CultureInfo("ru-RU");
+				form.Call("RussianMenu_Click", null, EventArgs.Empty);
+				MenuItem file = form.Get<MenuItem>("FileMenu");
+				Assert.Equal("&" + rm.GetString("FileMenu", ru), file.Text);
+				Assert.NotEqual("&" + rm.GetString("FileMenu", CultureInfo.InvariantCulture), file.Text);
+				Assert.Equal(rm.GetString("ObjDetectPage", ru), form.Get<TabPage>("ObjDetectPage").Text);
+
+				// Every key the English resources hold has its Russian text.
+				ResourceSet ruSet = rm.GetResourceSet(ru, true, false);
+				foreach (DictionaryEntry entry in rm.GetResourceSet(CultureInfo.InvariantCulture, true, false))
+					Assert.False(string.IsNullOrEmpty(ruSet.GetString((string)entry.Key)), (string)entry.Key);
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
+		public void NewProjectHandsTheBoardsToTheDetectionModule()
+		{
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				Dialogs.Answer<TemplateCount>(d =>
+				{
+					Dialogs.Control<TextBox>(d, "NumTemplates").Text = "1";
+					Dialogs.Answer<NewProjectForm>(n =>
+					{
+						Dialogs.Control<TextBox>(n, "EditWidth").Text = "7";
+						Dialogs.Control<TextBox>(n, "FieldSizeEdit").Text = "25";
+						Dialogs.Control<Button>(n, "OK_but").PerformClick();
+					});
+					Dialogs.Control<Button>(d, "OK_but").PerformClick();
+				});
+				form.NewProject();
+				Assert.Equal(1, CalibrationForm.cbGetBoardCount());
+				Assert.Equal(7, CalibrationForm.cbGetBoardWidth(0));
+				Assert.Equal(6, CalibrationForm.cbGetBoardHeight(0));
+				Assert.Equal(25.0, CalibrationForm.cbGetFieldSize(0));
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
+		public void TemplateCountRefusesZeroAndCutsLargeCounts()
+		{
+			using (TemplateCount d = new TemplateCount(new CultureInfo("en-US")))
+			{
+				TextBox box = Dialogs.Control<TextBox>(d, "NumTemplates");
+				box.Text = "0";
+				Assert.Equal("", box.Text);
+				box.Text = "7";
+				Assert.Equal("5", box.Text);
+			}
+		}
+
+		[Fact]
+		public void HelpFilesShipForBothLanguages()
+		{
+			string appDir = AppDomain.CurrentDomain.BaseDirectory;
+			Assert.True(File.Exists(Path.Combine(appDir, rm.GetString("HelpFileName", new CultureInfo("en-US")))));
+			Assert.True(File.Exists(Path.Combine(appDir, rm.GetString("HelpFileNameRu", new CultureInfo("ru-RU")))));
+		}
+	}
+}
