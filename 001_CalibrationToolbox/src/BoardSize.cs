@@ -263,7 +263,7 @@ namespace CalibrationToolbox
 				}
 				catch
 				{
-					sMsgText = rm.GetString("BadBoardSize");
+					sMsgText = rm.GetString("BadBoardSize", culture);
 					MessageBox.Show(sMsgText, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					bWasError = true;
 					BoardsList.SelectedIndex = iPreviousBoard;
@@ -273,7 +273,7 @@ namespace CalibrationToolbox
 				// and 4x6 are rejected.
 				if (iWidth % 2 == iHeight % 2 || iWidth <= 0 || iHeight <= 0) 
 				{
-					sMsgText = rm.GetString("BadBoardSize");
+					sMsgText = rm.GetString("BadBoardSize", culture);
 					MessageBox.Show(sMsgText, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					bWasError = true;
 					BoardsList.SelectedIndex = iPreviousBoard;

@@ -26,7 +26,7 @@ namespace CalibrationToolbox
             
             try
             {
-		        cbTabCtrl.SelectedTab = ObjDetectPage;
+		        this.Invoke((MethodInvoker)delegate { cbTabCtrl.SelectedTab = ObjDetectPage; });
             }
             catch(Exception e)
             {
@@ -47,7 +47,9 @@ namespace CalibrationToolbox
 		            {
 		                // Point drawing is turned off while an image is detected and turned back
 		                // on afterwards. It is also turned on after the loop, in case an exception
-		                // skipped the reset.
+		                // skipped the reset. The window is changed on its own thread only.
+		                this.Invoke((MethodInvoker)delegate
+		                {
 		                SetDrawPointsMode(false);
 			            ImageTree.SelectedNode = node;
 			            DetectImage(node);			            
@@ -55,6 +57,7 @@ namespace CalibrationToolbox
 			            // reaches Maximum, which is the node count.
 			            cbProgressBar.Value = node.Index + 1;
 						SetDrawPointsMode(true);
+		                });
 		            }
 		            catch(Exception e)
 		            {
@@ -67,11 +70,14 @@ namespace CalibrationToolbox
 	        SetDrawPointsMode(true);
 	        try
 	        {
+	            this.Invoke((MethodInvoker)delegate
+	            {
 		        StopCalibrationProcess();
 	            // Selecting node 0 throws when the tree is empty. The surrounding catch swallows
 	            // that.
 	            ImageTree.SelectedNode = ImageTree.Nodes[0];
                 ShowImage(0);
+	            });
 	        }
 	        catch (Exception e)
 	        {

@@ -405,10 +405,8 @@ namespace CalibrationToolbox
 			this.PicBox.Size = new System.Drawing.Size(200, 200);
 			this.PicBox.TabIndex = 0;
 			this.PicBox.TabStop = false;
-			// Anchoring all four sides after Location and Size are set fixes its current margins
-			// to the page. From then on the box stretches with the page.
-			this.PicBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom |
-						System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			// The box fills the page and stretches with it.
+			this.PicBox.Dock = System.Windows.Forms.DockStyle.Fill;
 
 			// These handlers are attached by hand because the designer never sees PicBox.
 			PicBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.PicBox_MouseMove);

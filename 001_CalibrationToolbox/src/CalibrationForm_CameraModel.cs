@@ -291,7 +291,10 @@ namespace CalibrationToolbox
                 ArrayList ImagesList;
                 CalibProj.GetImages(out currentSource, out ImagesList);
                 if (currentSource == SourceType.SOURCE_IMAGES)
+                {
                     AddImages(ImagesList);
+                    currentProject = ProjectType.PROJECT_IMAGE;
+                }
                 else
                 {
                     // A video project stores only the video path as its first entry. Long videos
@@ -474,9 +477,8 @@ namespace CalibrationToolbox
 
         public Boolean CloseCurrentProject()
         {
-            // Cancel still returns true, so callers that check the result go on as if the project
-            // had closed.
-            if (!AskSaveChanges()) return true;
+            // Cancel keeps the project open, and callers that check the result stop.
+            if (!AskSaveChanges()) return false;
 
             m_bProjectActive = false;
             RemoveAllImages();
@@ -814,7 +816,10 @@ namespace CalibrationToolbox
                                     bActionSucceeded = false;
 
                                 if (bActionSucceeded)
+                                {
                                     ImPath = (string)out_oFiles[0];
+                                    strImageName = System.IO.Path.GetFileName(ImPath);
+                                }
                             }
                         break;
 
@@ -1104,6 +1109,7 @@ namespace CalibrationToolbox
             DialogResult answer = MessageBox.Show(strText, strQuestion, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
             if (answer == DialogResult.No) return;
             RemoveAllImages();
+            bSaveUpdate = true;
         }
 
         protected int GetSelectedImageCount()

@@ -65,6 +65,10 @@ namespace PictureBoxEx
             // the area left for the image beside the visible scroll bars
             float fWWin = Width - (vScrBar.Visible ? vScrBar.Width : 0);
             float fHWin = Height - (hScrBar.Visible ? hScrBar.Height : 0);
+            // the bars border that area on the right and at the bottom
+            vScrBar.Left = (int)fWWin;
+            hScrBar.Top = (int)fHWin;
+            ScrollCorner.Location = new Point((int)fWWin, (int)fHWin);
             float fWZoom = m_Image.Width * m_fZoomFactor;
             float fHZoom = m_Image.Height * m_fZoomFactor;
 
