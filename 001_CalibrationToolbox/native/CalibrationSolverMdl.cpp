@@ -14,6 +14,7 @@ enum { CB_NATIVE = 0, CB_MODIFIED = 1, CB_NEW = 2 };
 // One board found in an image: its corners are pts[first .. first+count) of the image.
 struct cbSegment
 {
+	cbSegment(int in_iBoard, int in_iFirst, int in_iCount) : board(in_iBoard), first(in_iFirst), count(in_iCount) {}
 	int board, first, count;
 	int pose = -1, trans = -1;		// model pose and transition (-1: none) that place it
 	cv::Affine3d own;				// its own pose from the first calibration
@@ -300,7 +301,7 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 			if(in_iMask[i * in_iBoards + j] != 1)
 				continue;
 			int n = int(Model.boards[j].size());
-			Im.segs.push_back(cbSegment{j, int(Im.pts.size()), n});
+			Im.segs.emplace_back(j, int(Im.pts.size()), n);
 			for(int k = 0; k < n; k++, offset++)
 				Im.pts.emplace_back(in_dX[offset], in_dY[offset]);
 			FoundCount[j]++;
@@ -321,6 +322,9 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 			Obj.emplace_back(Model.boards[s.board].begin(), Model.boards[s.board].end());
 			Img.emplace_back(Im.pts.begin() + s.first, Im.pts.begin() + s.first + s.count);
 		}
+	// Types 1 and 2 run calibrateCameraExtended; the standard errors reported are still those of
+	// cbStatistics, so that they match the covariance matrix (OpenCV 4.6 divides the residual
+	// variance of its own deviations by the point count instead of the residual count).
 	cv::Mat K, D, StdIn, StdEx, PerView;
 	std::vector<cv::Mat> R, T;
 	if(in_iType == CB_NATIVE)
@@ -426,7 +430,7 @@ CB_EXPORT int cbCalibrate(int in_iBoardCount, int* in_iBoardWidth, int* in_iBoar
 		g_Result = Res;
 		return 1;
 	}
-	catch(const cv::Exception&)
+	catch(const std::exception&)	// cv::Exception, or out of memory
 	{
 		return 0;
 	}
@@ -453,22 +457,6 @@ CB_EXPORT int cbGetIntrinsicPars(double* out_dF1, double* out_dF2, double* out_d
 	return 1;
 }
 
-// Standard errors are the square roots of the covariance diagonal, in the order
-// fx, fy, cx, cy, k1, k2, p1, p2.
-CB_EXPORT void cbGetCameraPars(double* out_dF1, double* out_dF2, double* out_dPrincipalX,
-							   double* out_dPrincipalY, double* out_Dist, double* out_AllParsErrors)
-{
-	const cv::Matx33d& K = g_Result.K;
-	out_dF1[0] = g_Result.status ? K(0, 0) : 0;
-	out_dF2[0] = g_Result.status ? K(1, 1) : 0;
-	out_dPrincipalX[0] = g_Result.status ? K(0, 2) : 0;
-	out_dPrincipalY[0] = g_Result.status ? K(1, 2) : 0;
-	for(int k = 0; k < 4; k++)
-		out_Dist[k] = g_Result.dist[k];
-	for(int k = 0; k < 8; k++)
-		out_AllParsErrors[k] = std::sqrt(std::max(0.0, g_Result.cov(k, k)));
-}
-
 CB_EXPORT void cbGetDistortion(double* out_Dist, double* out_DistErr)
 {
 	for(int k = 0; k < 4; k++)
@@ -476,6 +464,18 @@ CB_EXPORT void cbGetDistortion(double* out_Dist, double* out_DistErr)
 		out_Dist[k] = g_Result.dist[k];
 		out_DistErr[k] = std::sqrt(std::max(0.0, g_Result.cov(4 + k, 4 + k)));
 	}
+}
+
+// The standard errors are the square roots of the covariance diagonal, in the order
+// fx, fy, cx, cy, k1, k2, p1, p2.
+CB_EXPORT void cbGetCameraPars(double* out_dF1, double* out_dF2, double* out_dPrincipalX,
+							   double* out_dPrincipalY, double* out_Dist, double* out_AllParsErrors)
+{
+	if(!cbGetIntrinsicPars(out_dF1, out_dF2, out_dPrincipalX, out_dPrincipalY))
+		out_dF1[0] = out_dF2[0] = out_dPrincipalX[0] = out_dPrincipalY[0] = 0;
+	for(int k = 0; k < 4; k++)
+		out_AllParsErrors[k] = std::sqrt(std::max(0.0, g_Result.cov(k, k)));
+	cbGetDistortion(out_Dist, out_AllParsErrors + 4);
 }
 
 CB_EXPORT void cbGetAllImagesError(double* out_dPixX, double* out_dPixY)
@@ -486,14 +486,14 @@ CB_EXPORT void cbGetAllImagesError(double* out_dPixX, double* out_dPixY)
 
 // One error pair per board found in the image; -1 in the first slot when there is no result.
 // An image without found boards gets an empty array from the caller, so nothing is written.
-CB_EXPORT void cbGetImageErrors(int ImageId, double* out_dPixX, double* out_dPixY)
+CB_EXPORT void cbGetImageErrors(int in_iImageId, double* out_dPixX, double* out_dPixY)
 {
-	if(!g_Result.status || ImageId < 0 || ImageId >= int(g_Result.images.size()))
+	if(!g_Result.status || in_iImageId < 0 || in_iImageId >= int(g_Result.images.size()))
 	{
 		out_dPixX[0] = out_dPixY[0] = -1;
 		return;
 	}
-	const std::vector<cbSegment>& Segs = g_Result.images[ImageId].segs;
+	const std::vector<cbSegment>& Segs = g_Result.images[in_iImageId].segs;
 	for(size_t k = 0; k < Segs.size(); k++)
 	{
 		out_dPixX[k] = Segs[k].errX;
@@ -519,14 +519,24 @@ CB_EXPORT int cbGetExtrinsicPars(double* out_dTransVect, double* out_dRotationVe
 {
 	if(!g_Result.status)
 		return 0;
-	for(size_t i = 0; i < g_Result.images.size(); i++)
-		for(int k = 0; k < 3; k++)
+	try
+	{
+		for(size_t i = 0; i < g_Result.images.size(); i++)
 		{
 			const cbImage& Im = g_Result.images[i];
-			out_dTransVect[3 * i + k] = Im.pose >= 0 ? Im.camera.translation()[k] : 0;
-			out_dRotationVect[3 * i + k] = Im.pose >= 0 ? Im.camera.rvec()[k] : 0;
+			cv::Vec3d T = Im.camera.translation(), R = Im.camera.rvec();
+			for(int k = 0; k < 3; k++)
+			{
+				out_dTransVect[3 * i + k] = Im.pose >= 0 ? T[k] : 0;
+				out_dRotationVect[3 * i + k] = Im.pose >= 0 ? R[k] : 0;
+			}
 		}
-	return 1;
+		return 1;
+	}
+	catch(const cv::Exception&)
+	{
+		return 0;
+	}
 }
 
 // Rotation matrix (row-major), translation and the inverse of [R T; 0 0 0 1] (row-major).
