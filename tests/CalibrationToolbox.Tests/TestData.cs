@@ -123,26 +123,60 @@ namespace CalibrationToolbox.Tests
 			return appDir;
 		}
 
-		/// <summary>
-		/// Corners of a W x H squares board (row-major, W-1 per row) seen by a pinhole camera with
-		/// radial distortion k1: rotation rx, ry about the axes, translation tx, ty, tz.
-		/// </summary>
-		public static void Project(int w, int h, double size, double rx, double ry, double tx, double ty, double tz,
-			double f, double cx, double cy, double k1, double[] outX, double[] outY, int offset)
+		/// <summary>The camera the views are made with: f, cx, cy and radial distortion k1.</summary>
+		public const double F = 800, Cx = 320, Cy = 240, K1 = -0.05;
+
+		/// <summary>Poses (rotation about x and y, translation in mm) of the views.</summary>
+		public static readonly double[][] Poses = {
+			new double[] { 0.3, 0.1, -120, -75, 650 }, new double[] { -0.3, 0.2, -130, -70, 700 },
+			new double[] { 0.1, -0.35, -110, -90, 620 }, new double[] { 0.35, 0.3, -140, -60, 720 },
+			new double[] { -0.2, -0.3, -100, -100, 600 }, new double[] { 0.05, 0.4, -150, -75, 680 } };
+
+		/// <summary>A board plane point (mm) seen by the camera at a pose.</summary>
+		public static PointF Project(double X, double Y, double[] pose)
 		{
-			double cxr = Math.Cos(rx), sxr = Math.Sin(rx), cyr = Math.Cos(ry), syr = Math.Sin(ry);
-			int k = offset;
+			double cx = Math.Cos(pose[0]), sx = Math.Sin(pose[0]), cy = Math.Cos(pose[1]), sy = Math.Sin(pose[1]);
+			// R = Ry * Rx
+			double y1 = cx * Y, z1 = sx * Y;
+			double x2 = cy * X + sy * z1 + pose[2], y2 = y1 + pose[3], z2 = -sy * X + cy * z1 + pose[4];
+			double xn = x2 / z2, yn = y2 / z2, d = 1 + K1 * (xn * xn + yn * yn);
+			return new PointF((float)(F * xn * d + Cx), (float)(F * yn * d + Cy));
+		}
+
+		/// <summary>Inner corners of a W x H squares board (row-major, W-1 a row) at a pose.</summary>
+		public static void Corners(int w, int h, double size, double[] pose, double[] outX, double[] outY, int offset)
+		{
 			for (int r = 0; r < h - 1; r++)
-				for (int c = 0; c < w - 1; c++, k++)
+				for (int c = 0; c < w - 1; c++)
 				{
-					double X = c * size, Y = r * size;
-					// R = Ry * Rx
-					double x1 = X, y1 = cxr * Y, z1 = sxr * Y;
-					double x2 = cyr * x1 + syr * z1 + tx, y2 = y1 + ty, z2 = -syr * x1 + cyr * z1 + tz;
-					double xn = x2 / z2, yn = y2 / z2, d = 1 + k1 * (xn * xn + yn * yn);
-					outX[k] = f * xn * d + cx;
-					outY[k] = f * yn * d + cy;
+					PointF p = Project(c * size, r * size, pose);
+					outX[offset] = p.X;
+					outY[offset++] = p.Y;
 				}
+		}
+
+		/// <summary>A 640x480 view of a 9x6 squares board of 30 mm (white margin of one square).</summary>
+		public static string SaveView(string name, double[] pose)
+		{
+			string path = File(name);
+			using (Bitmap b = new Bitmap(640, 480, PixelFormat.Format24bppRgb))
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				g.Clear(Color.Gray);
+				g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+				g.FillPolygon(Brushes.White, Quad(-60, -60, 9 * 30 + 60 - 30, 6 * 30 + 60 - 30, pose));
+				for (int r = 0; r < 6; r++)
+					for (int c = 0; c < 9; c++)
+						if ((r + c) % 2 == 0)
+							g.FillPolygon(Brushes.Black, Quad((c - 1) * 30, (r - 1) * 30, c * 30, r * 30, pose));
+				b.Save(path, ImageFormat.Png);
+			}
+			return path;
+		}
+
+		static PointF[] Quad(double x0, double y0, double x1, double y1, double[] pose)
+		{
+			return new PointF[] { Project(x0, y0, pose), Project(x1, y0, pose), Project(x1, y1, pose), Project(x0, y1, pose) };
 		}
 	}
 }
