@@ -133,13 +133,13 @@ namespace CalibrationToolbox.Tests
 			new double[] { -0.2, -0.3, -100, -100, 600 }, new double[] { 0.05, 0.4, -150, -75, 680 } };
 
 		/// <summary>A board plane point (mm) seen by the camera at a pose.</summary>
-		public static PointF Project(double X, double Y, double[] pose)
+		public static PointF Project(double X, double Y, double[] pose, double k1 = K1)
 		{
 			double cx = Math.Cos(pose[0]), sx = Math.Sin(pose[0]), cy = Math.Cos(pose[1]), sy = Math.Sin(pose[1]);
 			// R = Ry * Rx
 			double y1 = cx * Y, z1 = sx * Y;
 			double x2 = cy * X + sy * z1 + pose[2], y2 = y1 + pose[3], z2 = -sy * X + cy * z1 + pose[4];
-			double xn = x2 / z2, yn = y2 / z2, d = 1 + K1 * (xn * xn + yn * yn);
+			double xn = x2 / z2, yn = y2 / z2, d = 1 + k1 * (xn * xn + yn * yn);
 			return new PointF((float)(F * xn * d + Cx), (float)(F * yn * d + Cy));
 		}
 
@@ -156,7 +156,7 @@ namespace CalibrationToolbox.Tests
 		}
 
 		/// <summary>A 640x480 view of a 9x6 squares board of 30 mm (white margin of one square).</summary>
-		public static string SaveView(string name, double[] pose)
+		public static string SaveView(string name, double[] pose, double k1 = K1)
 		{
 			string path = File(name);
 			using (Bitmap b = new Bitmap(640, 480, PixelFormat.Format24bppRgb))
@@ -164,19 +164,19 @@ namespace CalibrationToolbox.Tests
 			{
 				g.Clear(Color.Gray);
 				g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-				g.FillPolygon(Brushes.White, Quad(-60, -60, 9 * 30 + 60 - 30, 6 * 30 + 60 - 30, pose));
+				g.FillPolygon(Brushes.White, Quad(-60, -60, 9 * 30 + 60 - 30, 6 * 30 + 60 - 30, pose, k1));
 				for (int r = 0; r < 6; r++)
 					for (int c = 0; c < 9; c++)
 						if ((r + c) % 2 == 0)
-							g.FillPolygon(Brushes.Black, Quad((c - 1) * 30, (r - 1) * 30, c * 30, r * 30, pose));
+							g.FillPolygon(Brushes.Black, Quad((c - 1) * 30, (r - 1) * 30, c * 30, r * 30, pose, k1));
 				b.Save(path, ImageFormat.Png);
 			}
 			return path;
 		}
 
-		static PointF[] Quad(double x0, double y0, double x1, double y1, double[] pose)
+		static PointF[] Quad(double x0, double y0, double x1, double y1, double[] pose, double k1)
 		{
-			return new PointF[] { Project(x0, y0, pose), Project(x1, y0, pose), Project(x1, y1, pose), Project(x0, y1, pose) };
+			return new PointF[] { Project(x0, y0, pose, k1), Project(x1, y0, pose, k1), Project(x1, y1, pose, k1), Project(x0, y1, pose, k1) };
 		}
 	}
 }
