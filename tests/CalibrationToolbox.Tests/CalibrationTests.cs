@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using Xunit;
 
@@ -54,6 +55,51 @@ namespace CalibrationToolbox.Tests
 			{
 				form.Discard();
 			}
+		}
+
+		[Fact]
+		public void ExportsZhangFilesOfTheDetectedViews()
+		{
+			TestData.ClearImages();
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, W, H));
+			Assert.Equal(1, CalibrationForm.cbSetFieldSize(1, Size));
+			string dir = TestData.File("zhang");
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				for (int i = 0; i < 2; i++)
+				{
+					Assert.True(form.Add(TestData.SaveView("export" + i + ".png", TestData.Poses[i])));
+					form.DetectImage(tree.Nodes[i]);
+				}
+				Dialogs.Answer<ExportCalibData>(d =>
+				{
+					Dialogs.Control<TextBox>(d, "ExpDir").Text = dir;
+					Dialogs.Control<Button>(d, "buttonOK").PerformClick();
+				});
+				form.Call("ZhangExportMenu_Click", null, EventArgs.Empty);
+			}
+			finally
+			{
+				form.Discard();
+			}
+
+			// Five rows of eight corners: image points in pixels, world points in mm.
+			string[] image = System.IO.File.ReadAllLines(System.IO.Path.Combine(dir, "export1_Zhang_2D.txt"));
+			string[] world = System.IO.File.ReadAllLines(System.IO.Path.Combine(dir, "export1_Zhang_3D.txt"));
+			Assert.Equal(5, image.Length);
+			Assert.Equal(5, world.Length);
+			double[] x = new double[40], y = new double[40];
+			TestData.Corners(9, 6, 30, TestData.Poses[1], x, y, 0);
+			string[] first = image[0].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(16, first.Length);
+			double u = double.Parse(first[0], CultureInfo.InvariantCulture);
+			Assert.True(Math.Abs(u - x[0]) < 1.5 || Math.Abs(u - x[39]) < 1.5, u.ToString());
+			string[] last = world[4].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(210.0, double.Parse(last[14], CultureInfo.InvariantCulture));
+			Assert.Equal(120.0, double.Parse(last[15], CultureInfo.InvariantCulture));
 		}
 
 		[Fact]

@@ -16,7 +16,8 @@ namespace CalibrationToolbox.Tests
 	/// </summary>
 	static class TestData
 	{
-		public static readonly string Dir = Path.Combine(Path.GetTempPath(), "cbtests_" + System.Diagnostics.Process.GetCurrentProcess().Id);
+		// The export dialogs accept only folders whose path holds a drive colon.
+		public static readonly string Dir = Path.Combine(Path.GetTempPath(), "cbtests_" + System.Diagnostics.Process.GetCurrentProcess().Id, "C:");
 
 		public static string File(string name)
 		{
