@@ -25,9 +25,9 @@ namespace CalibrationToolbox.Tests
 			return (T)typeof(CalibrationForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 		}
 
-		public void Call(string method, params object[] args)
+		public object Call(string method, params object[] args)
 		{
-			typeof(CalibrationForm).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
+			return typeof(CalibrationForm).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
 		}
 
 		/// <summary>Closes without the save question.</summary>
@@ -85,6 +85,39 @@ namespace CalibrationToolbox.Tests
 				Assert.Equal("blank.png", tree.Nodes[0].Text);
 				Assert.Equal(blank, Path0());
 				Assert.Equal(0, CalibrationForm.cbGetImageStatus(0));
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
+		public void DetectAllRunsOnItsThreadWithTheChosenMethod()
+		{
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				Assert.True(form.Add(TestData.SaveBoard("board.png")));
+				Assert.True(form.Add(TestData.SaveBlank("blank.png")));
+				Assert.True(form.Add(TestData.SaveBoard("board2.png")));
+				form.Call("HolesDetMenu_Click", null, System.EventArgs.Empty);
+				form.Call("AlwaysResizeMenu_Click", null, System.EventArgs.Empty);
+				Assert.Equal(1, form.Call("GetDetectMethodIndex"));
+				Assert.Equal(1, form.Call("GetDetectResizing"));
+
+				form.Call("DetectAllImages");
+				Assert.True(form.Get<bool>("m_bActiveProcess"));
+				System.DateTime end = System.DateTime.Now.AddSeconds(30);
+				while (form.Get<bool>("m_bActiveProcess") && System.DateTime.Now < end)
+					Application.DoEvents();
+				Assert.False(form.Get<bool>("m_bActiveProcess"));
+				Assert.Equal(new int[] { 1, 0, 1 }, new int[] { CalibrationForm.cbGetImageStatus(0), CalibrationForm.cbGetImageStatus(1), CalibrationForm.cbGetImageStatus(2) });
+				Assert.Equal(form.Get<Color>("m_DetectedColor"), tree.Nodes[2].ForeColor);
+				Assert.False(tree.Nodes[1].Checked);
+				Assert.True(form.Get<MenuItem>("FileMenu").Enabled);
 			}
 			finally
 			{

@@ -189,14 +189,14 @@ namespace CalibrationToolbox.Tests
 	/// <summary>Answers the next modal dialog of type T once it is shown.</summary>
 	static class Dialogs
 	{
-		public static void Answer<T>(Action<T> answer) where T : Form
+		public static void Answer<T>(Action<T> answer, Func<Form, bool> match = null) where T : Form
 		{
 			Timer timer = new Timer();
 			timer.Interval = 50;
 			timer.Tick += delegate
 			{
 				foreach (Form f in Application.OpenForms)
-					if (f is T && f.Visible)
+					if (f is T && f.Visible && (match == null || match(f)))
 					{
 						timer.Stop();
 						timer.Dispose();
@@ -205,6 +205,12 @@ namespace CalibrationToolbox.Tests
 					}
 			};
 			timer.Start();
+		}
+
+		/// <summary>Answers the next message box with the given button.</summary>
+		public static void AnswerMessage(DialogResult result)
+		{
+			Answer<Form>(f => f.DialogResult = result, f => f.GetType().Name == "MessageBoxForm");
 		}
 
 		public static C Control<C>(Form form, string name)

@@ -89,6 +89,35 @@ namespace CalibrationToolbox.Tests
 		}
 
 		[Fact]
+		public void CloseAsksBeforeDroppingUnsavedChanges()
+		{
+			TestData.ClearImages();
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				Assert.True(form.Add(TestData.SaveBoard("close.png")));
+				typeof(CalibrationForm).GetField("bSaveUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, true);
+
+				Dialogs.AnswerMessage(DialogResult.Cancel);
+				Assert.False(form.CloseCurrentProject());
+				Assert.Single(tree.Nodes);
+
+				Dialogs.AnswerMessage(DialogResult.No);
+				Assert.True(form.CloseCurrentProject());
+				Assert.Empty(tree.Nodes);
+				System.Text.StringBuilder path = new System.Text.StringBuilder(2048);
+				CalibrationForm.cbGetImagePath(0, path);
+				Assert.Equal("", path.ToString());
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
 		public void TemplateCountRefusesZeroAndCutsLargeCounts()
 		{
 			using (TemplateCount d = new TemplateCount(new CultureInfo("en-US")))
