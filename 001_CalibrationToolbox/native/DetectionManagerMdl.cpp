@@ -375,7 +375,14 @@ CB_EXPORT int cbObjectDetect(int in_iImageIndex, int in_iMethod, int in_iResize,
 		if(Grey.empty())
 			return 0;
 		int iAnyFound = 0;
+		// Larger templates first; a board found is painted out, so that a smaller template is not
+		// found inside it.
+		std::vector<size_t> Order(nBoards);
 		for(size_t j = 0; j < nBoards; j++)
+			Order[j] = j;
+		std::stable_sort(Order.begin(), Order.end(), [](size_t a, size_t b)
+			{ return g_BoardWidth[a] * g_BoardHeight[a] > g_BoardWidth[b] * g_BoardHeight[b]; });
+		for(size_t j : Order)
 		{
 			// W x H squares: W-1 corners per row, H-1 rows
 			cv::Size Pattern(g_BoardWidth[j] - 1, g_BoardHeight[j] - 1);
@@ -386,6 +393,9 @@ CB_EXPORT int cbObjectDetect(int in_iImageIndex, int in_iMethod, int in_iResize,
 				Image.Corners[j] = Corners;
 				out_bResult[j] = 1;
 				iAnyFound = 1;
+				std::vector<cv::Point> Hull;
+				cv::convexHull(std::vector<cv::Point>(Corners.begin(), Corners.end()), Hull);
+				cv::fillConvexPoly(Grey, Hull, cv::Scalar(128));
 			}
 		}
 		return iAnyFound;

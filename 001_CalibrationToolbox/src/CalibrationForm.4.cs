@@ -191,6 +191,7 @@ namespace CalibrationToolbox
         private void ClearResultsMenu_Click(object sender, System.EventArgs e)
         {
             ClearResults();
+            bSaveUpdate = true;
         }
 
         /// <summary>

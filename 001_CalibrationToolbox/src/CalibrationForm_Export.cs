@@ -561,9 +561,10 @@ namespace CalibrationToolbox
 				}
 			}
 
-			//=+=
-			dTransVect = new double[iSelImageCount*3];
-			dRotationVect = new double[iSelImageCount*3];
+			// The module writes every image of the last calibration, which the selection may no
+			// longer match.
+			dTransVect = new double[Math.Max(iSelImageCount, ImageTree.Nodes.Count)*3];
+			dRotationVect = new double[Math.Max(iSelImageCount, ImageTree.Nodes.Count)*3];
 			saveFileDialog = new SaveFileDialog();
 			
 			if (bProceed && CalibrationForm.cbGetExtrinsicPars(dTransVect, dRotationVect) == 0)

@@ -184,6 +184,32 @@ namespace CalibrationToolbox.Tests
 		}
 
 		[Fact]
+		public void ASmallerTemplateIsNotFoundInsideALargerBoard()
+		{
+			// A 9x6 board on the left and a 5x4 board on the right of one image.
+			string path = TestData.File("two.png");
+			using (Bitmap b = TestData.Board(640, 300, 9, 6, 30, 30, 60))
+			{
+				using (Bitmap small = TestData.Board(200, 200, 5, 4, 30, 25, 40))
+				using (Graphics g = Graphics.FromImage(b))
+					g.DrawImage(small, 400, 50);
+				b.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+			}
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(2, new int[] { 5, 9 }, new int[] { 4, 6 }));
+			Assert.Equal(1, CalibrationForm.cbAddImage(path));
+			for (int method = 0; method < 4; method++)
+			{
+				int[] mask = new int[2];
+				Assert.Equal(1, CalibrationForm.cbObjectDetect(0, method, 0, mask));
+				Assert.Equal(new int[] { 1, 1 }, mask);
+				int[] counts = new int[1], w = new int[1], h = new int[1];
+				double[] x = new double[12], y = new double[12];
+				Assert.Equal(1, CalibrationForm.cbGetDetectionInfo(1, 0, new int[] { 0 }, counts, w, h, x, y, null));
+				Assert.True(System.Linq.Enumerable.Min(x) > 400, "method " + method);
+			}
+		}
+
+		[Fact]
 		public void VideoFramesBecomeImagesThatShowAndDetect()
 		{
 			Bitmap[] frames = new Bitmap[6];
