@@ -48,8 +48,38 @@ namespace CalibrationToolbox.Tests
 				Assert.InRange(fy[0], TestData.F - 8, TestData.F + 8);
 				Assert.InRange(cx[0], TestData.Cx - 3, TestData.Cx + 3);
 				Assert.InRange(cy[0], TestData.Cy - 3, TestData.Cy + 3);
-				Assert.Equal(1, form.Get<CalibrationProject>("CalibProj").GetResultsCount());
-				Assert.NotEmpty(form.Get<ListView>("ResultsList").Items);
+				CalibrationProject proj = form.Get<CalibrationProject>("CalibProj");
+				ListView results = form.Get<ListView>("ResultsList");
+				Assert.Equal(1, proj.GetResultsCount());
+
+				// A row opens whole in its own dialog.
+				ListViewItem row = results.Items[4];
+				row.Selected = true;
+				string shown = null;
+				Dialogs.Answer<ShowTreeViewItem>(d =>
+				{
+					shown = Dialogs.Control<TextBox>(d, "ValueText").Text;
+					d.Close();
+				});
+				form.Call("ResultsList_DoubleClick", null, EventArgs.Empty);
+				Assert.Equal(row.SubItems[1].Text, shown);
+
+				// The project saves its images and result.
+				string file = TestData.File("calibrated.xml");
+				form.Set("m_sPathToProject", file);
+				form.Set("m_bProjectActive", true);
+				form.SaveProject(false);
+				CalibrationProject saved = new CalibrationProject(new CultureInfo("en-US"));
+				Assert.True(saved.Load(file));
+				Assert.Equal(1, saved.GetResultsCount());
+				CalibrationForm.SourceType source;
+				System.Collections.ArrayList images;
+				saved.GetImages(out source, out images);
+				Assert.Equal(TestData.Poses.Length, images.Count);
+
+				form.Call("ClearResultsMenu_Click", null, EventArgs.Empty);
+				Assert.Empty(results.Items);
+				Assert.Equal(0, proj.GetResultsCount());
 			}
 			finally
 			{

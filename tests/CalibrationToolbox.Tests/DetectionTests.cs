@@ -25,6 +25,11 @@ namespace CalibrationToolbox.Tests
 			return (T)typeof(CalibrationForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 		}
 
+		public void Set(string field, object value)
+		{
+			typeof(CalibrationForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, value);
+		}
+
 		public object Call(string method, params object[] args)
 		{
 			return typeof(CalibrationForm).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
@@ -33,7 +38,7 @@ namespace CalibrationToolbox.Tests
 		/// <summary>Closes without the save question.</summary>
 		public void Discard()
 		{
-			typeof(CalibrationForm).GetField("bSaveUpdate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, false);
+			Set("bSaveUpdate", false);
 			Close();
 			Dispose();
 		}

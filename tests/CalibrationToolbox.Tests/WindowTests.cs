@@ -98,7 +98,7 @@ namespace CalibrationToolbox.Tests
 			{
 				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
 				Assert.True(form.Add(TestData.SaveBoard("close.png")));
-				typeof(CalibrationForm).GetField("bSaveUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, true);
+				form.Set("bSaveUpdate", true);
 
 				Dialogs.AnswerMessage(DialogResult.Cancel);
 				Assert.False(form.CloseCurrentProject());
@@ -110,6 +110,39 @@ namespace CalibrationToolbox.Tests
 				System.Text.StringBuilder path = new System.Text.StringBuilder(2048);
 				CalibrationForm.cbGetImagePath(0, path);
 				Assert.Equal("", path.ToString());
+			}
+			finally
+			{
+				form.Discard();
+			}
+		}
+
+		[Fact]
+		public void ObjectAndSquareSizeDialogsHandTheirSizesToTheModule()
+		{
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, new int[] { 9 }, new int[] { 6 }));
+			Assert.Equal(1, CalibrationForm.cbSetFieldSize(1, new double[] { 30 }));
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				Dialogs.Answer<BoardSize>(d =>
+				{
+					Dialogs.Control<TextBox>(d, "EditWidth").Text = "7";
+					Dialogs.Control<TextBox>(d, "EditHeight").Text = "4";
+					Dialogs.Control<Button>(d, "OK_but").PerformClick();
+				});
+				form.Call("ObjSizeMenu_Click", null, EventArgs.Empty);
+				Assert.Equal(7, CalibrationForm.cbGetBoardWidth(0));
+				Assert.Equal(4, CalibrationForm.cbGetBoardHeight(0));
+
+				Dialogs.Answer<FieldSize>(d =>
+				{
+					Dialogs.Control<TextBox>(d, "FieldSizeEdit").Text = "12.5";
+					Dialogs.Control<Button>(d, "OK_but").PerformClick();
+				});
+				form.Call("FieldSizeMenu_Click", null, EventArgs.Empty);
+				Assert.Equal(12.5, CalibrationForm.cbGetFieldSize(0));
 			}
 			finally
 			{
