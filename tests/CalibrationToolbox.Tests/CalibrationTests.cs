@@ -48,6 +48,14 @@ namespace CalibrationToolbox.Tests
 				Assert.InRange(fy[0], TestData.F - 8, TestData.F + 8);
 				Assert.InRange(cx[0], TestData.Cx - 3, TestData.Cx + 3);
 				Assert.InRange(cy[0], TestData.Cy - 3, TestData.Cy + 3);
+				// The Reproject tab shows the box with the reprojected corners of each image.
+				CalibPictureBox box = form.Get<CalibPictureBox>("PicBox");
+				form.Get<TabControl>("cbTabCtrl").SelectedIndex = 2;
+				Assert.Same(form.Get<MyTabPage>("ReprojectPage"), box.Parent);
+				System.Collections.ArrayList reprojected = (System.Collections.ArrayList)typeof(CalibPictureBox)
+					.GetField("m_vReprojPointsX", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+				Assert.Equal(40, ((double[])reprojected[TestData.Poses.Length - 1]).Length);
+
 				CalibrationProject proj = form.Get<CalibrationProject>("CalibProj");
 				ListView results = form.Get<ListView>("ResultsList");
 				Assert.Equal(1, proj.GetResultsCount());

@@ -49,6 +49,36 @@ namespace CalibrationToolbox.Tests
 			Assert.Equal(0, read.GetResultsCount());
 		}
 
+		[Fact]
+		public void UndistortDirectoryWritesEveryImageWithTheSuffix()
+		{
+			TestData.ClearImages();
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, new int[] { 9 }, new int[] { 6 }));
+			string src = TestData.File("src");
+			Directory.CreateDirectory(src);
+			string view = TestData.SaveView(Path.Combine("src", "dir0.png"), TestData.Poses[0]);
+			TestData.SaveView(Path.Combine("src", "dir1.png"), TestData.Poses[1]);
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				Assert.True(form.Add(view));
+				AddResult(form.Get<CalibrationProject>("CalibProj"), TestData.K1);
+				Dialogs.Answer<UndistortForm>(d => Dialogs.Control<Button>(d, "buttonOK").PerformClick());
+				form.Call("UndistortMenuItem_Click", null, EventArgs.Empty);
+				DateTime end = DateTime.Now.AddSeconds(30);
+				while (form.Get<bool>("m_bActiveProcess") && DateTime.Now < end)
+					Application.DoEvents();
+				Assert.False(form.Get<bool>("m_bActiveProcess"));
+			}
+			finally
+			{
+				form.Discard();
+			}
+			Assert.True(File.Exists(Path.Combine(src, "undistorted", "dir0_und.png")));
+			Assert.True(File.Exists(Path.Combine(src, "undistorted", "dir1_und.png")));
+		}
+
 		// From corner k (or the board's opposite end, which detection may start at) to p.
 		static double Distance(double[] x, double[] y, int k, System.Drawing.PointF p)
 		{
