@@ -221,19 +221,37 @@ namespace CalibrationToolbox.Tests
 			for (int i = 0; i < frames.Length; i++)
 				frames[i] = TestData.Board(320, 240, 9, 6, 20, 40 + i * 4, 40);
 			string avi = TestData.SaveAvi("board.avi", frames);
-
 			Assert.Equal(6, CalibrationForm.cbGetFrameCount(avi));
-			Assert.Equal(3, CalibrationForm.cbLoadVideo(avi, 2));
-			Assert.Equal(avi, Path0());
-			int size = CalibrationForm.cbGetFrameSize();
-			byte[] bmp = new byte[size];
-			Assert.Equal(size, CalibrationForm.cbGetFrame(2, bmp));
-			using (Bitmap frame = new Bitmap(new MemoryStream(bmp)))
-				Assert.Equal(new Size(320, 240), frame.Size);
-
-			int[] mask = new int[1];
-			Assert.Equal(1, CalibrationForm.cbObjectDetect(2, 2, 0, mask));
 			Assert.True(CalibrationForm.cbGetFrameCount(TestData.File("none.avi")) <= 0);
+
+			TestForm form = new TestForm();
+			form.Show();
+			try
+			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				form.currentSource = CalibrationForm.SourceType.SOURCE_VIDEO;
+				Assert.Equal(3, form.Call("LoadVideo", avi, 2));
+				Assert.Equal(3, tree.Nodes.Count);
+				Assert.Equal(avi, Path0());
+				Assert.True(form.Get<CalibPictureBox>("PicBox").IsImage());
+				byte[] bmp = new byte[CalibrationForm.cbGetFrameSize()];
+				Assert.Equal(bmp.Length, CalibrationForm.cbGetFrame(2, bmp));
+				using (Bitmap frame = new Bitmap(new MemoryStream(bmp)))
+					Assert.Equal(new Size(320, 240), frame.Size);
+				form.DetectImage(tree.Nodes[2]);
+				Assert.Equal(1, CalibrationForm.cbGetImageStatus(2));
+
+				// A second video and images are refused.
+				Dialogs.AnswerMessage(DialogResult.OK);
+				form.ImportFromVideo_Click();
+				Dialogs.AnswerMessage(DialogResult.OK);
+				form.AddImage_Click();
+				Assert.Equal(3, tree.Nodes.Count);
+			}
+			finally
+			{
+				form.Discard();
+			}
 		}
 	}
 }
