@@ -151,7 +151,7 @@ namespace CalibrationToolbox.Tests
 		}
 
 		[Fact]
-		public void TemplateCountRefusesZeroAndCutsLargeCounts()
+		public void RefusedCharactersBeepAndAreDropped()
 		{
 			using (TemplateCount d = new TemplateCount(new CultureInfo("en-US")))
 			{
@@ -160,6 +160,14 @@ namespace CalibrationToolbox.Tests
 				Assert.Equal("", box.Text);
 				box.Text = "7";
 				Assert.Equal("5", box.Text);
+			}
+			using (NewProjectForm d = new NewProjectForm(new CultureInfo("en-US"), 1))
+			{
+				d.Show();
+				TextBox box = Dialogs.Control<TextBox>(d, "EditWidth");
+				box.Text = "0";
+				Assert.Equal("", box.Text);
+				d.Close();
 			}
 		}
 
