@@ -322,15 +322,12 @@ static bool cbSolve(int in_iBoards, const int* in_iWidth, const int* in_iHeight,
 			Obj.emplace_back(Model.boards[s.board].begin(), Model.boards[s.board].end());
 			Img.emplace_back(Im.pts.begin() + s.first, Im.pts.begin() + s.first + s.count);
 		}
-	// Types 1 and 2 run calibrateCameraExtended; the standard errors reported are still those of
-	// cbStatistics, so that they match the covariance matrix (OpenCV 4.6 divides the residual
-	// variance of its own deviations by the point count instead of the residual count).
-	cv::Mat K, D, StdIn, StdEx, PerView;
+	// The standard errors of every type come from cbStatistics, so that they match the covariance
+	// matrix (OpenCV 4.6 divides the residual variance of its own deviations by the point count
+	// instead of the residual count).
+	cv::Mat K, D;
 	std::vector<cv::Mat> R, T;
-	if(in_iType == CB_NATIVE)
-		cv::calibrateCamera(Obj, Img, in_ImageSize, K, D, R, T, cv::CALIB_FIX_K3);
-	else
-		cv::calibrateCamera(Obj, Img, in_ImageSize, K, D, R, T, StdIn, StdEx, PerView, cv::CALIB_FIX_K3);
+	cv::calibrateCamera(Obj, Img, in_ImageSize, K, D, R, T, cv::CALIB_FIX_K3);
 	if(!cv::checkRange(K) || !cv::checkRange(D))
 		return false;
 	size_t v = 0;
@@ -607,11 +604,10 @@ CB_EXPORT void cbGetWorldPoints(int* in_iBoardWidth, int* in_iBoardHeight, doubl
 		{
 			if(in_iDetectedMask[i * in_iBoardCount + j] != 1)
 				continue;
-			for(int row = 0; row < in_iBoardHeight[j] - 1; row++)
-				for(int col = 0; col < in_iBoardWidth[j] - 1; col++, offset++)
-				{
-					out_WorldPointsX[offset] = col * in_dFieldSize[j];
-					out_WorldPointsY[offset] = row * in_dFieldSize[j];
-				}
+			for(const cv::Point3d& Point : cbBoardPoints(in_iBoardWidth[j], in_iBoardHeight[j], in_dFieldSize[j]))
+			{
+				out_WorldPointsX[offset] = Point.x;
+				out_WorldPointsY[offset++] = Point.y;
+			}
 		}
 }

@@ -36,17 +36,13 @@ namespace PictureBoxEx
         {
             try
             {
-                if (m_Image != null)  m_Image.Dispose();
-                m_Image = null;
                 using (System.Drawing.Image Image = System.Drawing.Image.FromStream(in_Stream))
-                    m_Image = new Bitmap(Image);
-                SetZoomIndex(in_iZoomIndex);
-                UpdateScrollBarsSize();
+                    LoadImage(new Bitmap(Image), in_iZoomIndex);
             }
             catch(Exception ex)
             {
-                if (m_Image != null)  m_Image.Dispose();
-                m_Image = null;
+                // As with a file, a failure leaves the control without an image.
+                UnloadImage();
                 System.Windows.Forms.MessageBox.Show(ex.Message, ex.Source, 
                     System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                 return false;
