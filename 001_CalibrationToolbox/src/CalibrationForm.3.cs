@@ -126,7 +126,7 @@ namespace CalibrationToolbox
 	        	BW[i] = cbGetBoardWidth(i);
 	        	BH[i] = cbGetBoardHeight(i);	        	
 	        }
-	        dlg.Init(BW, BH);	        
+	        dlg.Init((int[])BW.Clone(), (int[])BH.Clone());
 	        dlg.BoardsList.SelectedIndex = 0;
 	        if (dlg.ShowDialog(this) == DialogResult.OK)	
 	        {		

@@ -458,9 +458,9 @@ namespace CalibrationToolbox
                         }
                         else
                         {
-                            // Cancelling the file dialog asks the question again. The result of
-                            // that call is ignored, so this method still returns true.
-                            AskSaveChanges();
+                            // Cancelling the file dialog asks the question again, and its
+                            // answer is this one's.
+                            return AskSaveChanges();
                         }
                         break;
                     case DialogResult.No:

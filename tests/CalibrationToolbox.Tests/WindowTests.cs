@@ -104,8 +104,15 @@ namespace CalibrationToolbox.Tests
 				Assert.False(form.CloseCurrentProject());
 				Assert.Single(tree.Nodes);
 
-				Dialogs.AnswerMessage(DialogResult.No);
-				Assert.True(form.CloseCurrentProject());
+				// Yes with the Save As dialog cancelled asks again; that answer is the one that counts.
+				form.Set("m_sPathToProject", "");
+				foreach (DialogResult again in new DialogResult[] { DialogResult.Cancel, DialogResult.No })
+				{
+					Dialogs.AnswerMessage(DialogResult.Yes);
+					Dialogs.Answer<Form>(f => { Dialogs.AnswerMessage(again); f.DialogResult = DialogResult.Cancel; }, f => f.GetType().Name == "DialogForm");
+					Assert.Equal(again == DialogResult.No, form.CloseCurrentProject());
+					Assert.Equal(again == DialogResult.No ? 0 : 1, tree.Nodes.Count);
+				}
 				Assert.Empty(tree.Nodes);
 				System.Text.StringBuilder path = new System.Text.StringBuilder(2048);
 				CalibrationForm.cbGetImagePath(0, path);
@@ -122,10 +129,14 @@ namespace CalibrationToolbox.Tests
 		{
 			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, new int[] { 9 }, new int[] { 6 }));
 			Assert.Equal(1, CalibrationForm.cbSetFieldSize(1, new double[] { 30 }));
+			TestData.ClearImages();
 			TestForm form = new TestForm();
 			form.Show();
 			try
 			{
+				MyTreeView tree = form.Get<MyTreeView>("ImageTree");
+				Assert.True(form.Add(TestData.SaveBoard("size.png")));
+				form.DetectImage(tree.Nodes[0]);
 				Dialogs.Answer<BoardSize>(d =>
 				{
 					Dialogs.Control<TextBox>(d, "EditWidth").Text = "7";
@@ -135,6 +146,10 @@ namespace CalibrationToolbox.Tests
 				form.Call("ObjSizeMenu_Click", null, EventArgs.Empty);
 				Assert.Equal(7, CalibrationForm.cbGetBoardWidth(0));
 				Assert.Equal(4, CalibrationForm.cbGetBoardHeight(0));
+				// The old detection is dropped from the tree and the picture as it is in the module.
+				Assert.Equal(form.Get<System.Drawing.Color>("m_NeverTryDetect"), tree.Nodes[0].ForeColor);
+				double[] x = null, y = null;
+				Assert.False(form.Get<CalibPictureBox>("PicBox").GetDetectedPoints(ref x, ref y, 0));
 
 				Dialogs.Answer<FieldSize>(d =>
 				{
