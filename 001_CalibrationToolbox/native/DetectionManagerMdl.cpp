@@ -135,6 +135,15 @@ static bool cbDetectBoard(const cv::Mat& in_Grey, cv::Size in_Pattern, int in_iM
 	int iWin = std::max(2, std::min(11, (int)(fMinDist / 3)));
 	cv::cornerSubPix(in_Grey, out_Corners, cv::Size(iWin, iWin), cv::Size(-1, -1),
 					 cv::TermCriteria(cv::TermCriteria::EPS + cv::TermCriteria::COUNT, 30, 0.01));
+
+	// With one odd side the corner squares at the ends of a diagonal differ in colour; whichever end the
+	// detector started from, corner 0 is put beside the black one.
+	cv::Point2f Right = out_Corners[1] - out_Corners[0], Down = out_Corners[in_Pattern.width] - out_Corners[0];
+	cv::Mat Corner, Beside;
+	cv::getRectSubPix(in_Grey, cv::Size(iWin, iWin), out_Corners[0] - (Right + Down) * 0.5f, Corner);
+	cv::getRectSubPix(in_Grey, cv::Size(iWin, iWin), out_Corners[0] + (Right - Down) * 0.5f, Beside);
+	if(cv::mean(Corner)[0] > cv::mean(Beside)[0])
+		std::reverse(out_Corners.begin(), out_Corners.end());
 	return true;
 }
 

@@ -164,7 +164,7 @@ namespace CalibrationToolbox.Tests
 		}
 
 		[Fact]
-		public void EveryMethodAndResizeModeFindsTheCornersInRowOrder()
+		public void EveryMethodAndResizeModeStartsBesideTheBlackCornerInRowOrder()
 		{
 			Assert.Equal(1, CalibrationForm.cbAddImage(TestData.SaveBoard("board.png", 640, 480)));
 			for (int method = 0; method < 4; method++)
@@ -180,11 +180,11 @@ namespace CalibrationToolbox.Tests
 					Assert.Equal(40, counts[0]);
 					Assert.Equal(640, w[0]);
 					Assert.Equal(1, found[0]);
+					// Corner 0 beside the black corner square at (65, 60), pixel centres at whole numbers;
 					// 8 corners a row, 30 px apart; the rows 30 px apart.
-					Assert.Equal(30.0, System.Math.Abs(x[1] - x[0]), 0);
-					Assert.Equal(0.0, y[1] - y[0], 0);
-					Assert.Equal(30.0, System.Math.Abs(y[8] - y[0]), 0);
-					Assert.Equal(210.0, System.Math.Abs(x[7] - x[0]), 0);
+					double[] expected = { 94.5, 89.5, 124.5, 89.5, 304.5, 119.5 }, got = { x[0], y[0], x[1], y[1], x[7], y[8] };
+					for (int k = 0; k < expected.Length; k++)
+						Assert.Equal(expected[k], got[k], 1);
 				}
 		}
 
