@@ -177,16 +177,15 @@ namespace CalibrationToolbox
 		
 			if (bFlag)
 			{
-				// Removing shifts later indexes down, but the active index is only cleared when it
-				// equals the removed one, so it can end up pointing at a different image.
+				// The shown picture is unloaded below, so no image stays active; a later ShowImage
+				// of any index loads it again.
 				m_sImageFiles.RemoveAt(in_iImageId);
 				m_vDetectedPointsX.RemoveAt(in_iImageId);
 				m_vDetectedPointsY.RemoveAt(in_iImageId);
 				m_vReprojPointsX.RemoveAt(in_iImageId);
 				m_vReprojPointsY.RemoveAt(in_iImageId);
 				m_bImageStatus.RemoveAt(in_iImageId);
-				if (m_iActiveImageId == in_iImageId)
-					m_iActiveImageId = -1;
+				m_iActiveImageId = -1;
 				this.UnloadImage();
 			}
 		}
@@ -316,8 +315,6 @@ namespace CalibrationToolbox
 			bool bDrawFromArray = false;
 
 			Pen Pen1;
-			
-			Pen1 = new Pen(System.Drawing.Color.Red, 1);
 
 			if (this.m_eDrawingMode == (uint)DRAWING_MODE.REPROJECT_POINTS)
 				bDrawFromArray = true;
@@ -364,6 +361,7 @@ namespace CalibrationToolbox
 							// shows the detected corner sequence.
 							in_graph.DrawLine(LinePen, x2, y2, x1, y1);
 						}
+						LinePen.Dispose();
 					
 						x2 = x1;
 						y2 = y1;
@@ -372,12 +370,14 @@ namespace CalibrationToolbox
 				}
 
 				// Draw the array of points from array
+				Pen1 = new Pen(System.Drawing.Color.Red, 1);
 				for (int i=0; i < in_dX.Length; i++)
 				{
 					// Reprojected points are drawn as small 2-pixel circles with no connecting
 					// lines.
 					in_graph.DrawEllipse(Pen1, (float)(drawing_dX[i]-1), (float)(drawing_dY[i]-1), 2, 2);
 				}
+				Pen1.Dispose();
 			}
 		}
 	
@@ -456,6 +456,7 @@ namespace CalibrationToolbox
 					}
 				}
 			}
+			PenRed.Dispose();
 				
 		}
 

@@ -151,10 +151,12 @@ namespace CalibrationToolbox
 				        {	
 					        node.ForeColor = m_NeverTryDetect;
 					        
-					        // The larger of the two changed indices is passed, so the detection
-					        // data is reset for that board on every image. Every node is also
-					        // marked as never detected.
-					        PicBox.SetDetectedPoints(null, null, node.Index, Math.Max(resInd_w, resInd_h));					        
+					        // The detection data of every board whose size changed is reset on
+					        // every image, as the module does. Every node is also marked as never
+					        // detected.
+					        for (int j = 0; j < board_count; j++)
+					            if (BW[j] != dlg.m_iBoardWidth[j] || BH[j] != dlg.m_iBoardHeight[j])
+					                PicBox.SetDetectedPoints(null, null, node.Index, j);
 					        
 					        PicBox.SetReprojPoints(null, null, node.Index);
 				        }

@@ -498,10 +498,15 @@ namespace CalibrationToolbox
             // applied to every later existing file.
             bAskAgain   = false;
             bFileRewrite = true;
+            // The window, its progress bar and the dialogs are used on the window's own thread
+            // only.
+            this.Invoke((MethodInvoker)delegate
+            {
             cbProgressBar.Minimum = 0;
             // The bar runs from 0 to Count, and i+1 ends exactly at Count, so Value never exceeds
             // Maximum.
             cbProgressBar.Maximum = m_sSourceFiles.Count;
+            });
             for ( int i = 0; i < m_sSourceFiles.Count; i++)
             {
                 // Stop is checked once per file. The file currently being processed finishes
@@ -513,7 +518,7 @@ namespace CalibrationToolbox
                 ///undist image
                 try
                 {
-                    cbProgressBar.Value = i+1;
+                    this.Invoke((MethodInvoker)delegate { cbProgressBar.Value = i+1; });
                     sSrcFile  = (string)m_sSourceFiles[i];
                     sDestFile = m_sOutUndistortDir 
                               + Path.GetFileNameWithoutExtension(sSrcFile)
@@ -523,7 +528,8 @@ namespace CalibrationToolbox
                     {
                         sMessage = rm.GetString("FileExists1", culture) + Path.GetFileNameWithoutExtension(sDestFile) +
                                    rm.GetString("FileExists2", culture);
-                        DialogResult res = MsgBox.ShowDialog(Caption1, sMessage, Ask_Str, Yes_Str, No_Str, ref bAskAgain);
+                        DialogResult res = DialogResult.None;
+                        this.Invoke((MethodInvoker)delegate { res = MsgBox.ShowDialog(Caption1, sMessage, Ask_Str, Yes_Str, No_Str, ref bAskAgain); });
                         if ( res == DialogResult.Cancel )
                         {
                             bFileRewrite = false;
@@ -545,7 +551,7 @@ namespace CalibrationToolbox
                     if ( iRes == 0 )
                     {
                         message = rm.GetString("UndistortingError", culture);
-                        MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        this.Invoke((MethodInvoker)delegate { MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk); });
                         break;
                     }
 
@@ -553,7 +559,7 @@ namespace CalibrationToolbox
                 catch( Exception e )
                 {
                     message   = e.Message;
-                    MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    this.Invoke((MethodInvoker)delegate { MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk); });
                     break;
                 }
                 
@@ -561,7 +567,7 @@ namespace CalibrationToolbox
             
             // Reached on every loop exit (completion, stop, error), so the UI is always unlocked
             // again.
-            StopCalibrationProcess();
+            this.Invoke((MethodInvoker)delegate { StopCalibrationProcess(); });
         }
 
         /// <summary>

@@ -259,7 +259,7 @@ namespace CalibrationToolbox
 
             // create file name, directory, and text
             FileInfo FileInfoObj;
-            StreamWriter OutputFile;
+            StreamWriter OutputFile = null;
 
             string sWriteStr; 
 
@@ -401,6 +401,7 @@ namespace CalibrationToolbox
 				catch(Exception ee)
 				{
 					sAskMessage = ee.Message;    
+					if (OutputFile != null) OutputFile.Close();
 
 					MessageBox.Show(sAskMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
 					
@@ -443,6 +444,7 @@ namespace CalibrationToolbox
 				catch (Exception ee)
 				{
 					sAskMessage = ee.Message;   
+					if (OutputFile != null) OutputFile.Close();
 
                     MessageBox.Show(sAskMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     bCont = false; 
@@ -527,7 +529,7 @@ namespace CalibrationToolbox
 
             SaveFileDialog saveFileDialog = null;
             FileInfo FileInfoObj;
-            StreamWriter OutputFile;
+            StreamWriter OutputFile = null;
             
             string sWriteFileName, ErrorMsg;
 
@@ -626,6 +628,7 @@ namespace CalibrationToolbox
                 catch ( Exception exc)
                 {
                     ErrorMsg = exc.Message;   
+                    if (OutputFile != null) OutputFile.Close();
 
                     MessageBox.Show(ErrorMsg, sErrorTitle, MessageBoxButtons.OK,
                         MessageBoxIcon.Information);

@@ -1187,11 +1187,11 @@ namespace CalibrationToolbox
             int BoardWidth = cbGetBoardWidth(0);
             int BoardHeight = cbGetBoardHeight(0);
 
-            // The wait cursor is set before the method check, so returning here leaves the wait
-            // cursor showing.
-            this.Cursor = Cursors.WaitCursor;
+            // The wait cursor is set after the method check, so returning here leaves the cursor
+            // as it was.
             if (Method == -1)
                 return;
+            this.Cursor = Cursors.WaitCursor;
 
             if (ImageNode != null)
             {

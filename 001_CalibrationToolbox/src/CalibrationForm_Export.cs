@@ -46,7 +46,7 @@ namespace CalibrationToolbox
 
 			//====== point coordinates ===
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			int diff;
 			int iTemplateOffset;
 
@@ -187,7 +187,9 @@ namespace CalibrationToolbox
 									iImageId = i * iNumbTemplates + j;
 									int iTemplate = iUsedImageId[iImageId];
 
-									for (int jj = 0; jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
+									// A board not found in this image is skipped, as in the 3D
+									// file, so the two files keep their rows in step.
+									for (int jj = 0; iTemplate == 1 && jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
 									{
 										for (int ii = 0; ii < CalibrationForm.cbGetBoardWidth(j)-1; ii++)
 										{
@@ -200,10 +202,8 @@ namespace CalibrationToolbox
 											// column 2 gives 120 + 48 + 4 + 2 = 174.
 											diff = i * iNbPointsPerView + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
 											sw.Write("  ");
-											// The used-board flag (0 or 1) multiplies the
-											// coordinate, so a board not found in this image still
-											// writes its full block of rows, as zeros, and every
-											// image's 2D file keeps the same line count.
+											// The used-board flag is 1 here, so the coordinate is
+											// written as it is.
 											valX = dScPointsX[diff] * iTemplate;
 											sw.Write(valX.ToString("E", nfi));
 											sw.Write("  ");
@@ -219,6 +219,7 @@ namespace CalibrationToolbox
 							catch (Exception ex)
 							{
 								sMessage = ex.Message;
+								if (sw != null) sw.Close();
 								MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 								// A write failure stops the remaining images and also skips the 3D
 								// export below.
@@ -268,9 +269,8 @@ namespace CalibrationToolbox
 
 									for (int j = 0; j < iNumbTemplates; j++)
 									{
-										// Unlike the 2D file, a board not found in this image is
-										// skipped entirely here, so the 3D file can have fewer
-										// rows than its 2D partner.
+										// As in the 2D file, a board not found in this image is
+										// skipped entirely here.
 										if (iUsedImageId[i * iNumbTemplates + j] == 1)
 										{
 											for (int jj = 0; jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
@@ -293,6 +293,7 @@ namespace CalibrationToolbox
 								catch (Exception ex)
 								{
 									sMessage = ex.Message;
+									if (sw != null) sw.Close();
 									MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 									bProceed = false;
 								}
@@ -340,7 +341,7 @@ namespace CalibrationToolbox
 			int iNumbRow = CalibrationForm.cbGetBoardHeight(0);
 
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			
 			int diff;
 			int iTemplateOffset;
@@ -513,6 +514,7 @@ namespace CalibrationToolbox
 							catch (Exception ex)
 							{
 								sMessage = ex.Message;
+								if (sw != null) sw.Close();
 								MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 								bProceed = false;
 							}
@@ -541,7 +543,7 @@ namespace CalibrationToolbox
 			bool bProceed = true;
 
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			string sLine;
 			SaveFileDialog saveFileDialog;
 			
@@ -619,6 +621,7 @@ namespace CalibrationToolbox
 				catch (Exception ex)
 				{
 					sMessage = ex.Message;
+					if (sw != null) sw.Close();
 					MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					bProceed = false;
 				}
@@ -640,7 +643,7 @@ namespace CalibrationToolbox
 			bool bProceed = true;
 
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			string sLine, sFilePath;
 			string sErrorTitle = rm.GetString("error_title", culture);
 			string sMessage;
@@ -800,6 +803,7 @@ namespace CalibrationToolbox
 							catch (Exception ex)
 							{
 								sMessage = ex.Message;
+								if (sw != null) sw.Close();
 								MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 								bProceed = false;
 							}
@@ -837,7 +841,7 @@ namespace CalibrationToolbox
 			bool bProceed = true;
 
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			string sLine;
 			SaveFileDialog saveFileDialog;
 			string sMessage;
@@ -1017,6 +1021,7 @@ namespace CalibrationToolbox
 				catch (Exception ex)
 				{
 					sMessage = ex.Message;
+					if (sw != null) sw.Close();
 					MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					bProceed = false;
 				}
@@ -1041,7 +1046,7 @@ namespace CalibrationToolbox
 			bool bProceed = true;
 
 			FileInfo Fileout;
-			StreamWriter sw;
+			StreamWriter sw = null;
 			
 			SaveFileDialog saveFileDialog;
 			string sMessage;
@@ -1135,6 +1140,7 @@ namespace CalibrationToolbox
 				catch (Exception ex)
 				{
 					sMessage = ex.Message;
+					if (sw != null) sw.Close();
 					MessageBox.Show(sMessage, sErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					bProceed = false;
 				}

@@ -176,6 +176,7 @@ namespace CalibrationToolbox
         {
             // This constructor stores exactly one board row, unlike SetProjectData, which stores
             // one row per array entry.
+            rm = new ResourceManager("CalibrationToolbox.myRes", typeof(FieldSize).Assembly);
             CreateTables();
 
             DataRow row_data = dt_data.NewRow();

@@ -174,12 +174,13 @@ namespace CalibrationToolbox
 			m_sBaseFileSuffix = ExpSuffix.Text;
 
 			// Adding a trailing backslash and then taking the directory name strips any trailing
-			// separator, so "C:\Data" and "C:\Data\" both become "C:\Data".
+			// separator, so "C:\Data" and "C:\Data\" both become "C:\Data". A drive root such as
+			// "C:\" has no directory name and stays as it is.
 			if(m_sExportDirectory.Substring(m_sExportDirectory.Length - 1, 1) != "\\")
 			{
 				m_sExportDirectory += "\\";
 			}
-			m_sExportDirectory = System.IO.Path.GetDirectoryName(m_sExportDirectory);
+			m_sExportDirectory = System.IO.Path.GetDirectoryName(m_sExportDirectory) ?? m_sExportDirectory;
 
 
 			// A rejected directory returns without a message and leaves the dialog open.

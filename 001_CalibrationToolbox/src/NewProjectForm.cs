@@ -151,6 +151,7 @@ namespace CalibrationToolbox
             // 
             // CancelBut
             // 
+            this.CancelBut.CausesValidation = false;
             this.CancelBut.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.CancelBut.Location = new System.Drawing.Point(344, 221);
             this.CancelBut.Name = "CancelBut";
@@ -281,6 +282,7 @@ namespace CalibrationToolbox
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "New project";
             this.Load += new System.EventHandler(this.NewProjectForm_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.NewProjectForm_FormClosing);
             this.ObjPropGroupBox.ResumeLayout(false);
             this.ObjPropGroupBox.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_CalibrationObject)).EndInit();
@@ -483,12 +485,14 @@ namespace CalibrationToolbox
             {
                 m_iBoardWidth = Convert.ToInt32(EditWidth.Text.ToString(), nfi);
                 m_iBoardHeight = Convert.ToInt32(EditHeight.Text.ToString(), nfi);
-                m_dFieldSizeValue = Convert.ToDouble(FieldSizeEdit.Text, nfi);
+                // The size box takes ',' or '.' as its decimal separator.
+                m_dFieldSizeValue = Convert.ToDouble(FieldSizeEdit.Text.Replace(',', '.'), nfi);
             }
             catch (Exception problem)
             {
-                MessageBox.Show(problem.Message,
-                    title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                // A paint shows no message box, since closing one repaints and would show it again.
+                m_BadSizeText.Text = problem.Message;
+                m_BadSizeText.Visible = true;
                 return;
             }
 
@@ -596,6 +600,10 @@ namespace CalibrationToolbox
             //value
             g.DrawString(m_dFieldSizeValue.ToString(), Font1, redBrush,
                 size.X - 3, size.Y - 3);
+            blackBrush.Dispose();
+            redPen.Dispose();
+            redBrush.Dispose();
+            Font1.Dispose();
         }
 
         private void EditWidth_Leave(object sender, System.EventArgs e)
@@ -725,8 +733,7 @@ namespace CalibrationToolbox
                             MessageBeep(MessageBeepType.Default);
                         }
                         dot_inserted = true;
-                        if (changedText[i] == '.')
-                            dot_pos = i;
+                        dot_pos = i;
                     }
                     else if (changedText[i] < '0' || changedText[i] > '9')
                     {
@@ -749,9 +756,9 @@ namespace CalibrationToolbox
 
                 if (good)
                 {
-                    // Only a '.' is swapped for the current culture's decimal separator, because
-                    // double.Parse here uses the current culture. dot_pos is never 0, since the
-                    // first character is a digit.
+                    // The separator, ',' or '.', is swapped for the current culture's decimal
+                    // separator, because double.Parse here uses the current culture. dot_pos is
+                    // never 0, since the first character is a digit.
                     if (dot_pos > 0)
                     {
                         changedText = changedText.Remove(dot_pos, 1);
@@ -791,6 +798,14 @@ namespace CalibrationToolbox
         private void CancelBut_Click(object sender, EventArgs e)
         {
 
+        }
+
+        private void NewProjectForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // A box whose text was refused keeps the focus, but not the dialog open: closing it
+            // without OK drops the entries anyway.
+            if (DialogResult != DialogResult.OK)
+                e.Cancel = false;
         }
 
         private void tabTemplates_SelectedIndexChanged(object sender, EventArgs e)

@@ -46,8 +46,15 @@ namespace CalibrationToolbox
 		~SettingsReader()
 		{
 			// Saving happens in the finalizer, so the file is only written when the object is
-			// collected, and the save failure message is shown from the finalizer thread.
-			Save();
+			// collected or the program exits. A failed save has shown its message; its exception
+			// goes no further, since one thrown from a finalizer ends the process.
+			try
+			{
+				Save();
+			}
+			catch (Exception)
+			{
+			}
 		}
 
 		/*! Reads last selected directory from settings*/

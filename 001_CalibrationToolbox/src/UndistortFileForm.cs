@@ -228,18 +228,25 @@ namespace CalibrationToolbox
 			SaveFileDialog ChangeOutFileDialog = new SaveFileDialog();
 			string sFilter;
 			// The filter offers only the current extension, e.g. "out.bmp" gives "Image file
-			// (*.bmp)|*.bmp".
-			string sFileExt = Path.GetExtension(sFile);
-			sFilter = "Image file (*" + sFileExt + ")|*" + sFileExt;
-			ChangeOutFileDialog.Filter = sFilter;
-			ChangeOutFileDialog.FilterIndex = 1;
-			ChangeOutFileDialog.FileName = Path.GetFileName(sFile);
-			ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
-			ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
+			// (*.bmp)|*.bmp". An empty or illegal path throws, and the dialog opens without the rest.
+			try
+			{
+				string sFileExt = Path.GetExtension(sFile);
+				sFilter = "Image file (*" + sFileExt + ")|*" + sFileExt;
+				ChangeOutFileDialog.Filter = sFilter;
+				ChangeOutFileDialog.FilterIndex = 1;
+				ChangeOutFileDialog.FileName = Path.GetFileName(sFile);
+				ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
+				ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
+			}
+			catch (ArgumentException)
+			{
+			}
 
 			DialogResult OpenResult;
 
 			OpenResult = ChangeOutFileDialog.ShowDialog();
+			ChangeOutFileDialog.Dispose();
 
 			if (OpenResult != DialogResult.OK)
 				return;

@@ -21,6 +21,8 @@ namespace CalibrationToolbox
 		private System.Windows.Forms.Label BaseFileSuffixText;
 		private System.Windows.Forms.ComboBox ProjectsComboBox;
 		private System.Collections.ArrayList m_vProjectFiles;
+		// The file of each loaded project, in the same order.
+		private System.Collections.ArrayList m_vProjectPaths = new System.Collections.ArrayList();
 		private System.Windows.Forms.TextBox SourceDirTextBox;
 		private System.Windows.Forms.ComboBox ResComboBox;
 		private System.Windows.Forms.TextBox DestDirTextBox;
@@ -371,6 +373,7 @@ namespace CalibrationToolbox
 			// indexes not yet present in m_vProjectFiles, so the result list would stay stale.
 			// Loading the same file twice adds a second entry.
 			m_vProjectFiles.Add(cbp);
+			m_vProjectPaths.Add(in_sFile);
 
 			string sFileName = Path.GetFileNameWithoutExtension(in_sFile);
 			// Drops the lone "none" entry so combo indexes line up with m_vProjectFiles again.
@@ -553,8 +556,9 @@ namespace CalibrationToolbox
 			if(sDestDir.IndexOf(@"\", 3, sDestDir.Length - 3) > 0)
 				sDestDir = Path.GetDirectoryName(sDestDir);
 
-			// The dialog refuses a destination equal to the source folder.
-			if(sSourceDir == sDestDir)
+			// The dialog refuses a destination equal to the source folder, whatever the letter
+			// case, as Windows folder names are.
+			if(string.Compare(sSourceDir, sDestDir, true) == 0)
 			{
 				string sMsg = rm.GetString("BadSourceDestDir", culture);
 				MessageBox.Show(sMsg, 
@@ -628,6 +632,7 @@ namespace CalibrationToolbox
 				return;
 
 			CalibrationProject cbp = (CalibrationProject)m_vProjectFiles[ProjectsComboBox.SelectedIndex];
+			m_sProjectFile = (string)m_vProjectPaths[ProjectsComboBox.SelectedIndex];
 
 			UpdateResultList(cbp);
 		}

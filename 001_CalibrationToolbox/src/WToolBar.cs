@@ -81,6 +81,8 @@ namespace CalibrationToolbox
 			
 			if(btn.ImageIndex>-1 && this.ImageList!=null && this.ImageList.Images.Count>btn.ImageIndex)
 			{
+				// The image list hands out a new copy of the image on each call, which is
+				// disposed once drawn.
 				System.Drawing.Image img = this.ImageList.Images[btn.ImageIndex];
 
 				if(!btn.Enabled)
@@ -88,14 +90,15 @@ namespace CalibrationToolbox
 					// A disabled button draws its greyed image and returns, so it never receives
 					// the pressed offset.
 					ControlPaint.DrawImageDisabled(g, img, buttonRect.X+2, buttonRect.Y+2, Color.Transparent);
+					img.Dispose();
 					return;
 				}
 
-				if (depressed)
+				if (depressed && !m_bAlwaysNormalState)
 				{
-					// While the left button is held over an enabled button, the image box is moved
-					// one pixel down and right and made square from the height, so the icon
-					// appears to sink.
+					// While the left button is held over an enabled button that may look pressed,
+					// the image box is moved one pixel down and right and made square from the
+					// height, so the icon appears to sink.
 					buttonRect = new Rectangle(buttonRect.X+1,buttonRect.Y+1,buttonRect.Height,buttonRect.Height);
 				}
 
@@ -105,6 +108,7 @@ namespace CalibrationToolbox
 				buttonRect = new Rectangle(buttonRect.X+tmpA, buttonRect.Y+tmpA, buttonRect.Width-tmpB, buttonRect.Height-tmpB);
 				
 				g.DrawImage(img, buttonRect);
+				img.Dispose();
 			}
 
 		}

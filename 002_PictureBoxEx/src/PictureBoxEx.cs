@@ -22,6 +22,7 @@ namespace PictureBoxEx
         private int m_ihScrollPos;
         private int m_ivScrollPos;
         private bool m_bPan;
+        private System.Windows.Forms.Cursor m_PanCursor;
         private System.Drawing.Point m_StartPoint;
         private System.Drawing.Point m_EndPoint;
         private RectangleF m_WinRect;
@@ -40,6 +41,7 @@ namespace PictureBoxEx
             {
                 if( components != null )
                     components.Dispose();
+                if (m_Image != null)  m_Image.Dispose();
             }
             base.Dispose( disposing );
         }
@@ -174,10 +176,13 @@ namespace PictureBoxEx
         {
             if (m_Image != null) m_Image.Dispose();
             m_Image = null;
-            // The scroll bars are hidden here because UpdateScrollBarsSize returns at once when
-            // there is no image.
+            // The scroll bars, the corner box and the pan state are reset here because
+            // UpdateScrollBarsSize returns at once when there is no image.
             hScrBar.Visible = false;
             vScrBar.Visible = false;
+            ScrollCorner.Visible = false;
+            m_bPan = false;
+            ShowPanCursor(false);
             Refresh();
         }
 
@@ -660,9 +665,11 @@ namespace PictureBoxEx
         {
             if (in_bState)
             {
-                // The cursor is loaded from a resource named Hand.cur embedded next to this type,
-                // and a new Cursor object is created on each call.
-                this.Cursor = new Cursor(this.GetType(), "Hand.cur");
+                // The cursor is loaded once from a resource named Hand.cur embedded next to this
+                // type, and kept for later calls.
+                if (m_PanCursor == null)
+                    m_PanCursor = new Cursor(this.GetType(), "Hand.cur");
+                this.Cursor = m_PanCursor;
             }
             else 
             {

@@ -99,8 +99,9 @@ namespace CalibrationToolbox.Tests
 		public void ExportsZhangFilesOfTheDetectedViews()
 		{
 			TestData.ClearImages();
-			Assert.Equal(1, CalibrationForm.cbSetBoardSize(1, W, H));
-			Assert.Equal(1, CalibrationForm.cbSetFieldSize(1, Size));
+			// The second template is on no view.
+			Assert.Equal(1, CalibrationForm.cbSetBoardSize(2, new int[] { 9, 5 }, new int[] { 6, 4 }));
+			Assert.Equal(1, CalibrationForm.cbSetFieldSize(2, new double[] { 30, 30 }));
 			string dir = TestData.File("zhang");
 			TestForm form = new TestForm();
 			form.Show();
@@ -124,7 +125,8 @@ namespace CalibrationToolbox.Tests
 				form.Discard();
 			}
 
-			// Five rows of eight corners: image points in pixels, world points in mm.
+			// Five rows of eight corners: image points in pixels, world points in mm; the board not
+			// found gives no rows in either file.
 			string[] image = System.IO.File.ReadAllLines(System.IO.Path.Combine(dir, "export1_Zhang_2D.txt"));
 			string[] world = System.IO.File.ReadAllLines(System.IO.Path.Combine(dir, "export1_Zhang_3D.txt"));
 			Assert.Equal(5, image.Length);

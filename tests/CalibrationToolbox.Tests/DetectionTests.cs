@@ -85,11 +85,17 @@ namespace CalibrationToolbox.Tests
 				Assert.Equal(40, x.Length);
 
 				// Removing the first image moves the second into its place everywhere.
+				CalibPictureBox box = form.Get<CalibPictureBox>("PicBox");
+				box.ShowImage(1);
 				form.Remove(0);
 				Assert.Equal(1, tree.Nodes.Count);
 				Assert.Equal("blank.png", tree.Nodes[0].Text);
 				Assert.Equal(blank, Path0());
 				Assert.Equal(0, CalibrationForm.cbGetImageStatus(0));
+				// The image now at index 1 shows, though the one shown before the removal had that index.
+				Assert.True(form.Add(board));
+				box.ShowImage(1);
+				Assert.True(box.IsImage());
 			}
 			finally
 			{

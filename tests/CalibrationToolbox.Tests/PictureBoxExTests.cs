@@ -70,6 +70,10 @@ namespace CalibrationToolbox.Tests
 				box.GetHScroolInfo(out hPos2, out hMax, out hMin);
 				Assert.Equal(System.Math.Min(hPos + 10, hMax), hPos2);
 				Assert.Equal(before.X - (hPos2 - hPos), ToWindow(box, p).X, 2);
+
+				// With no image there is nothing to pan.
+				box.UnloadImage();
+				Assert.False(box.IsPan());
 			}
 		}
 	}

@@ -58,13 +58,39 @@ namespace CalibrationToolbox.Tests
 			Directory.CreateDirectory(src);
 			string view = TestData.SaveView(Path.Combine("src", "dir0.png"), TestData.Poses[0]);
 			TestData.SaveView(Path.Combine("src", "dir1.png"), TestData.Poses[1]);
+			CalibrationProject other = new CalibrationProject(new CultureInfo("en-US"));
+			other.SetProjectData(new int[] { 9 }, new int[] { 6 }, new double[] { 30 }, 0);
+			AddResult(other, 0);
+			string otherFile = TestData.File("other.xml");
+			other.Save(otherFile);
 			TestForm form = new TestForm();
 			form.Show();
+			// The worker thread leaves the window to its own thread.
+			Control.CheckForIllegalCrossThreadCalls = true;
+			bool sameFolderRefused = false;
+			string project = null;
 			try
 			{
 				Assert.True(form.Add(view));
 				AddResult(form.Get<CalibrationProject>("CalibProj"), TestData.K1);
-				Dialogs.Answer<UndistortForm>(d => Dialogs.Control<Button>(d, "buttonOK").PerformClick());
+				Dialogs.Answer<UndistortForm>(d =>
+				{
+					// The source folder in other letters is the same folder.
+					TextBox dest = Dialogs.Control<TextBox>(d, "DestDirTextBox");
+					string destDir = dest.Text;
+					dest.Text = Dialogs.Control<TextBox>(d, "SourceDirTextBox").Text.ToUpper();
+					Dialogs.AnswerMessage(DialogResult.OK);
+					Dialogs.Control<Button>(d, "buttonOK").PerformClick();
+					sameFolderRefused = d.DialogResult != DialogResult.OK;
+					dest.Text = destDir;
+					// With a second project loaded, the first one picked is the one used.
+					Assert.True(d.LoadProject(otherFile));
+					Dialogs.Control<ComboBox>(d, "ProjectsComboBox").SelectedIndex = 0;
+					Dialogs.Control<Button>(d, "buttonOK").PerformClick();
+					int id;
+					string dir, output, suffix;
+					d.GetUndisrortInfo(out project, out id, out dir, out output, out suffix);
+				});
 				form.Call("UndistortMenuItem_Click", null, EventArgs.Empty);
 				DateTime end = DateTime.Now.AddSeconds(30);
 				while (form.Get<bool>("m_bActiveProcess") && DateTime.Now < end)
@@ -73,8 +99,12 @@ namespace CalibrationToolbox.Tests
 			}
 			finally
 			{
+				Control.CheckForIllegalCrossThreadCalls = false;
 				form.Discard();
 			}
+			Assert.True(sameFolderRefused);
+			Assert.NotNull(project);
+			Assert.NotEqual(otherFile, project);
 			Assert.True(File.Exists(Path.Combine(src, "undistorted", "dir0_und.png")));
 			Assert.True(File.Exists(Path.Combine(src, "undistorted", "dir1_und.png")));
 		}
@@ -99,7 +129,17 @@ namespace CalibrationToolbox.Tests
 			{
 				Assert.True(form.Add(view));
 				AddResult(form.Get<CalibrationProject>("CalibProj"), -0.4);
-				Dialogs.Answer<UndistortFileForm>(d => Dialogs.Control<Button>(d, "buttonOK").PerformClick());
+				Dialogs.Answer<UndistortFileForm>(d =>
+				{
+					// An emptied output box still opens the file dialog.
+					TextBox output = Dialogs.Control<TextBox>(d, "OutFileTextBox");
+					string name = output.Text;
+					output.Text = "";
+					Dialogs.Answer<Form>(f => f.DialogResult = DialogResult.Cancel, f => f.GetType().Name == "DialogForm");
+					Dialogs.Control<Button>(d, "ChangeFileBut").PerformClick();
+					output.Text = name;
+					Dialogs.Control<Button>(d, "buttonOK").PerformClick();
+				});
 				form.Call("UndistortSelImItem_Click", null, EventArgs.Empty);
 				Assert.True(File.Exists(und));
 			}

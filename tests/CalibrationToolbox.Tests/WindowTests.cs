@@ -158,6 +158,27 @@ namespace CalibrationToolbox.Tests
 				});
 				form.Call("FieldSizeMenu_Click", null, EventArgs.Empty);
 				Assert.Equal(12.5, CalibrationForm.cbGetFieldSize(0));
+
+				// With two boards, a new width of one and a new height of the other drop the points of both.
+				Assert.Equal(1, CalibrationForm.cbSetBoardSize(2, new int[] { 9, 5 }, new int[] { 6, 4 }));
+				CalibPictureBox box = form.Get<CalibPictureBox>("PicBox");
+				box.SetDetectedPoints(new double[] { 1 }, new double[] { 1 }, 0, 0);
+				box.SetDetectedPoints(new double[] { 1 }, new double[] { 1 }, 0, 1);
+				box.CurrentBoard = 1;
+				box.PointAlign = 4;
+				Dialogs.Answer<BoardSize>(d =>
+				{
+					Dialogs.Control<TextBox>(d, "EditWidth").Text = "7";
+					d.BoardsList.SelectedIndex = 1;
+					Dialogs.Control<TextBox>(d, "EditHeight").Text = "6";
+					Dialogs.Control<Button>(d, "OK_but").PerformClick();
+				});
+				form.Call("ObjSizeMenu_Click", null, EventArgs.Empty);
+				Assert.Equal(7, CalibrationForm.cbGetBoardWidth(0));
+				Assert.Equal(6, CalibrationForm.cbGetBoardHeight(1));
+				ArrayList points = (ArrayList)((ArrayList)typeof(CalibPictureBox).GetField("m_vDetectedPointsX",
+					System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box))[0];
+				Assert.Equal(new object[] { null, null }, points.ToArray());
 			}
 			finally
 			{
@@ -182,7 +203,29 @@ namespace CalibrationToolbox.Tests
 				TextBox box = Dialogs.Control<TextBox>(d, "EditWidth");
 				box.Text = "0";
 				Assert.Equal("", box.Text);
+				// The preview of an empty box shows the bad-size notice, not a message box.
+				PictureBox preview = Dialogs.Control<PictureBox>(d, "pictureBox_CalibrationObject");
+				Dialogs.AnswerMessage(DialogResult.OK);
+				preview.Refresh();
+				Assert.True(Dialogs.Control<Label>(d, "m_BadSizeText").Visible);
+
+				// A comma is a decimal separator too, in the stored size and in the preview.
+				box.Text = "9";
+				TextBox size = Dialogs.Control<TextBox>(d, "FieldSizeEdit");
+				size.Text = "2,5";
+				preview.Refresh();
+				Assert.Equal(2.5, d.m_aFieldSizeValue[0]);
+				Assert.Equal(2.5, d.m_dFieldSizeValue);
+
+				// A refused box keeps the focus from the other boxes, but not from Cancel, and
+				// the dialog still closes.
+				size.Focus();
+				size.Text = "";
+				Button cancel = Dialogs.Control<Button>(d, "CancelBut");
+				cancel.Focus();
+				Assert.True(cancel.Focused);
 				d.Close();
+				Assert.False(d.Visible);
 			}
 		}
 
