@@ -478,8 +478,6 @@ namespace CalibrationToolbox
         private void pictureBox_CalibrationObject_Paint(object sender, PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            string title;
-            title = rm.GetString("error_title", culture);
 
             try
             {

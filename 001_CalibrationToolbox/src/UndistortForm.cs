@@ -383,12 +383,10 @@ namespace CalibrationToolbox
 
 			ProjectsComboBox.Items.Add(sFileName);
 			// Selecting the new entry raises SelectedIndexChanged, which fills the result list for
-			// this project.
+			// this project and takes its file.
 			ProjectsComboBox.SelectedIndex = ProjectsComboBox.Items.Count - 1;
 
 			VerifyData();
-			
-			m_sProjectFile = in_sFile;
 
 			return true;
 		}
