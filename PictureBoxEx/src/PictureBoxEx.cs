@@ -12,7 +12,7 @@ namespace PictureBoxEx
         /// 1 and up are fixed percentages in ascending order, which ZoomIn, ZoomOut and the min/max
         /// checks rely on.
         /// </summary>
-        private float[] m_fZoomValue = new float[]{(float)1.0, (float)5, (float)10, (float)25, (float)50, 75, 100, 125, 150, 200, 300, 400, 600};
+        private float[] m_fZoomValue = new float[]{1.0f, 5, 10, 25, 50, 75, 100, 125, 150, 200, 300, 400, 600};
         private System.Windows.Forms.VScrollBar vScrBar;
         private System.Windows.Forms.HScrollBar hScrBar;
         private System.Windows.Forms.PictureBox ScrollCorner;
@@ -136,8 +136,7 @@ namespace PictureBoxEx
                 // The control owns the image it holds and releases it before taking a new one.
                 if (m_Image != null)  m_Image.Dispose();
                 // Image.FromFile keeps the file open for as long as the returned image lives.
-                System.Drawing.Image Image = System.Drawing.Image.FromFile(in_sPathToImage);
-                m_Image = Image;
+                m_Image = System.Drawing.Image.FromFile(in_sPathToImage);
                 SetZoomIndex(in_iZoomIndex);
                 UpdateScrollBarsSize();
             }
@@ -254,8 +253,8 @@ namespace PictureBoxEx
             m_fZoomFactor = m_fZoomValue[m_iCurrentZoomIndex] / 100.0f;
 
             // get the available width/height
-            iWidth = (int)Math.Round((double)(fWWin - fWIm * m_fZoomFactor));
-            iHeight = (int)Math.Round((double)(fHWin - fHIm * m_fZoomFactor));
+            iWidth = (int)Math.Round(fWWin - fWIm * m_fZoomFactor);
+            iHeight = (int)Math.Round(fHWin - fHIm * m_fZoomFactor);
             // if we don't have enough horizontal space, we'll need horizontal and vertical scrollbars
             if ((iWidth < 0) && (iHeight < 0))
                 bNeedVScrBar = bNeedHScrBar = true;
@@ -299,7 +298,7 @@ namespace PictureBoxEx
                 // resize the visible area
                 hScrBar.Width = (int)(fWWin - iVScroll);
                 // calculate the maximum value so that it will never be displayed beyond the border
-                hScrBar.Maximum = (int)((float)fWIm * m_fZoomFactor - fWWin + (float)iVScroll);
+                hScrBar.Maximum = (int)(fWIm * m_fZoomFactor - fWWin + iVScroll);
                 hScrBar.Minimum = 0;
                 float fCenter;
                 if (m_WinRect.X == 0) // no previous settings
@@ -314,7 +313,7 @@ namespace PictureBoxEx
                 // minus (400 - 16) / 2 = 192, gives a position of 808.
                 fCenter *= m_fZoomFactor;
                 // The vertical bar's width is excluded because it covers part of the view.
-                fCenter -= (fWWin - (float)iVScroll) / 2;
+                fCenter -= (fWWin - iVScroll) / 2;
                 // we might have shifted out of bounds. SetHScrollPos boundes it
                 SetHScrollPos((int)fCenter, false);
             }
@@ -327,7 +326,7 @@ namespace PictureBoxEx
                 // resize the visible area
                 vScrBar.Height  = (int)(fHWin - iHScroll); 
                 // calculate the maximum value 
-                vScrBar.Maximum = (int)((float)fHIm * m_fZoomFactor - fHWin + (float)iHScroll);
+                vScrBar.Maximum = (int)(fHIm * m_fZoomFactor - fHWin + iHScroll);
                 vScrBar.Minimum = 0;
                 float fCenter;
                 if (m_WinRect.Y == 0) // no previous settings
@@ -340,7 +339,7 @@ namespace PictureBoxEx
                 // This scales the chosen point to the current zoom, then centres it in the visible
                 // height left above the horizontal bar.
                 fCenter *= m_fZoomFactor;
-                fCenter -= (fHWin - (float)iHScroll) / 2; 
+                fCenter -= (fHWin - iHScroll) / 2; 
                 // we might have shifted out of bounds. SetVScrollPos boundes it
                 SetVScrollPos((int)fCenter, false);
             }
@@ -400,7 +399,7 @@ namespace PictureBoxEx
         /// <summary>
         /// Get the current horizontal scroll bar position, maximum value and minimum value.
         /// </summary>
-        public void GetHScroolInfo(out int out_iHScrollPos, out int out_iHScrollMax, out int out_iHScrollMin)
+        public void GetHScrollInfo(out int out_iHScrollPos, out int out_iHScrollMax, out int out_iHScrollMin)
         {
             out_iHScrollMax = hScrBar.Maximum;
             out_iHScrollMin = hScrBar.Minimum;
@@ -410,7 +409,7 @@ namespace PictureBoxEx
         /// <summary>
         /// Get the current vertical scroll bar position, maximum value and minimum value.
         /// </summary>
-        public void GetVScroolInfo(out int out_iVScrollPos, out int out_iVScrollMax, out int out_iVScrollMin)
+        public void GetVScrollInfo(out int out_iVScrollPos, out int out_iVScrollMax, out int out_iVScrollMin)
         {
             out_iVScrollMax = vScrBar.Maximum;
             out_iVScrollMin = vScrBar.Minimum;

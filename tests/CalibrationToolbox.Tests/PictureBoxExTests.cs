@@ -61,13 +61,13 @@ namespace CalibrationToolbox.Tests
 				Assert.Equal(p.Y, back.Y, 2);
 				// Panning by 10 px moves the mapped point by 10 px.
 				int hPos, hMax, hMin;
-				box.GetHScroolInfo(out hPos, out hMax, out hMin);
+				box.GetHScrollInfo(out hPos, out hMax, out hMin);
 				PointF before = ToWindow(box, p);
 				box.SetStartPoint(new Point(50, 50));
 				box.SetEndPoint(new Point(40, 50));
 				box.MoveImage();
 				int hPos2;
-				box.GetHScroolInfo(out hPos2, out hMax, out hMin);
+				box.GetHScrollInfo(out hPos2, out hMax, out hMin);
 				Assert.Equal(System.Math.Min(hPos + 10, hMax), hPos2);
 				Assert.Equal(before.X - (hPos2 - hPos), ToWindow(box, p).X, 2);
 
