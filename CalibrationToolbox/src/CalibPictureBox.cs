@@ -204,9 +204,6 @@ namespace CalibrationToolbox
 			{
 				for (int i = 0; i < in_iBoardNumber - iCountBoards + 1; i++)
 				{
-					ArrayList tmp = new ArrayList();
-					tmp.Add(null);
-					
 					((ArrayList)m_vDetectedPointsX[in_iImageID]).Add(null);
 					((ArrayList)m_vDetectedPointsY[in_iImageID]).Add(null);
 				}
@@ -266,12 +263,10 @@ namespace CalibrationToolbox
 			if (m_iActiveImageId >= m_sImageFiles.Count || m_iActiveImageId == -1)
 				return;
 
-			// The numeric cases match the order of the DRAWING_MODE values, because SetDrawMode
-			// takes a raw uint.
 			switch (m_eDrawingMode)
 			{
 				// Draw detected points
-				case 0:
+				case (uint)DRAWING_MODE.DETECTED_POINTS:
 					// Boards are drawn in order, and the current board is set before each call
 					// because DrawPoints uses it to choose the point grouping.
 					for (int i=0; i<((ArrayList)m_vDetectedPointsX[m_iActiveImageId]).Count; i++)
@@ -294,14 +289,14 @@ namespace CalibrationToolbox
 					break;
 				// Draw reprojected points
 				
-				case 1:
+				case (uint)DRAWING_MODE.REPROJECT_POINTS:
 					dX = (double[])m_vReprojPointsX[m_iActiveImageId];
 					dY = (double[])m_vReprojPointsY[m_iActiveImageId];
 					if (dX != null && dY != null)
 						DrawPoints(dX, dY, graph);
 					break;
 				// Draw the density of points of all images
-				case 2:
+				case (uint)DRAWING_MODE.POINTS_DENSITY:
 					DrawDensityPoints(graph);
 					break;
 			}
@@ -349,7 +344,7 @@ namespace CalibrationToolbox
 						// The colour changes every PointAlign points and cycles through 7 colours;
 						// with PointAlign 8, points 0 to 7 use the first colour and point 56
 						// starts over. PointAlign must be set for this board and must not be zero.
-						LinePen = new Pen(colors[(i/(int)m_iPointAlign[m_iCurrentBoard])%7], 2);
+						LinePen = new Pen(colors[(i/(int)m_iPointAlign[m_iCurrentBoard])%colors.Length], 2);
 
 						in_graph.DrawEllipse(LinePen, x1-4, y1-4, 8, 8);
 						in_graph.DrawLine(LinePen, x1-3, y1-3, x1+3, y1+3);

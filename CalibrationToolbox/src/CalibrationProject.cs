@@ -371,14 +371,12 @@ namespace CalibrationToolbox
                 // land in the existing columns that the getters read by DataColumn.
                 ds.ReadXml(in_sFileName, XmlReadMode.ReadSchema);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // The exception text is not shown. The user sees only the localized
                 // BadProjectFormat message.
-                string strMessage = e.Message;
-                ResourceManager cRes = new ResourceManager("CalibrationToolbox.myRes", typeof(FieldSize).Assembly);
-                string msgTitle = cRes.GetString("error_title", culture);
-                string msgString = cRes.GetString("BadProjectFormat", culture);
+                string msgTitle = rm.GetString("error_title", culture);
+                string msgString = rm.GetString("BadProjectFormat", culture);
                 // After the message the method returns false. The DataSet may be empty or partly
                 // filled at that point.
                 System.Windows.Forms.MessageBox.Show(msgString, msgTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk); 
@@ -498,13 +496,12 @@ namespace CalibrationToolbox
                 out_CalibDate[0] = (string)row_results[dc_Calib_Date];
                 out_iCbType[0] = (int)row_results[dc_Calib_Type];
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 string msgTitle = rm.GetString("error_title", culture);
-                string msgString = e.Message;
                 // The localized text replaces the exception message, so only BadProjectFormat is
                 // shown to the user.
-                msgString = rm.GetString("BadProjectFormat", culture);
+                string msgString = rm.GetString("BadProjectFormat", culture);
                 System.Windows.Forms.MessageBox.Show(msgString, msgTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 bGetResults = false;
             }

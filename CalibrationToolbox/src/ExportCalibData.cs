@@ -64,7 +64,7 @@ namespace CalibrationToolbox
 		/// </summary>
 		private void InitializeComponent()
 		{
-			System.Resources.ResourceManager resman = new System.Resources.ResourceManager( typeof( ExportCalibData ) );
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager( typeof( ExportCalibData ) );
 			this.BaseFileSuffixText = new System.Windows.Forms.Label();
 			this.ExpSuffix = new System.Windows.Forms.TextBox();
 			this.ExportDirText = new System.Windows.Forms.Label();
@@ -143,7 +143,7 @@ namespace CalibrationToolbox
 			this.Controls.Add(this.ExportDirText);
 			this.Controls.Add(this.BaseFileSuffixText);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
-			this.Icon = ((System.Drawing.Icon)(resman.GetObject("$this.Icon")));
+			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
 			this.Name = "ExportCalibData";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
@@ -167,8 +167,8 @@ namespace CalibrationToolbox
 
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
-			ResourceManager g_rmRes = new ResourceManager("CalibrationToolbox.myRes", typeof(FieldSize).Assembly);
-			String sErrorTitle = g_rmRes.GetString("error_title", culture);
+			ResourceManager rm = new ResourceManager("CalibrationToolbox.myRes", typeof(FieldSize).Assembly);
+			String sErrorTitle = rm.GetString("error_title", culture);
 
 			m_sExportDirectory = ExpDir.Text;
 			m_sBaseFileSuffix = ExpSuffix.Text;
@@ -190,8 +190,7 @@ namespace CalibrationToolbox
 			}
 			if ( m_sExportDirectory ==  "")
 			{		
-				String myText = g_rmRes.GetString("BadExpDir", culture);
-				MessageBox.Show(	myText, 
+				MessageBox.Show(	rm.GetString("BadExpDir", culture), 
 					sErrorTitle, 
 					MessageBoxButtons.OK, 
 					MessageBoxIcon.Information);
@@ -201,8 +200,7 @@ namespace CalibrationToolbox
 			// An empty suffix passes only when m_bEmptySuffix is set.
 			if(m_sBaseFileSuffix == "" && !m_bEmptySuffix)
 			{
-				String myText = g_rmRes.GetString("BadFileSuffix", culture);
-				MessageBox.Show(myText);
+				MessageBox.Show(rm.GetString("BadFileSuffix", culture));
 				return;
 			}
 			this.DialogResult = DialogResult.OK;
@@ -213,9 +211,8 @@ namespace CalibrationToolbox
 		{
 			System.Windows.Forms.FolderBrowserDialog FolderDlg = new System.Windows.Forms.FolderBrowserDialog();
 			FolderDlg.SelectedPath = m_sExportDirectory;
-			DialogResult FolderRet = FolderDlg.ShowDialog();
-			
-			if(FolderRet == DialogResult.OK)
+						
+			if(FolderDlg.ShowDialog() == DialogResult.OK)
 			{
 				m_sExportDirectory = FolderDlg.SelectedPath;
 				ExpDir.Text = FolderDlg.SelectedPath;
@@ -223,12 +220,12 @@ namespace CalibrationToolbox
 		}
 		public void UpdateResourceLanguage()
 		{
-			ResourceManager g_rmRes = new ResourceManager("CalibrationToolbox.myRes", typeof(ExportCalibData).Assembly);
-			this.Text = g_rmRes.GetString("ExportSettingsDglTitle", culture);
-			this.CancelBut.Text = g_rmRes.GetString("CancelButText", culture);
-			this.ExportDirText.Text = g_rmRes.GetString("ExportDirText", culture);
-			this.ChangeDirBut.Text = g_rmRes.GetString("ChangeDirBut", culture);
-			this.BaseFileSuffixText.Text = g_rmRes.GetString("BaseFileSuffixText", culture);
+			ResourceManager rm = new ResourceManager("CalibrationToolbox.myRes", typeof(ExportCalibData).Assembly);
+			this.Text = rm.GetString("ExportSettingsDglTitle", culture);
+			this.CancelBut.Text = rm.GetString("CancelButText", culture);
+			this.ExportDirText.Text = rm.GetString("ExportDirText", culture);
+			this.ChangeDirBut.Text = rm.GetString("ChangeDirBut", culture);
+			this.BaseFileSuffixText.Text = rm.GetString("BaseFileSuffixText", culture);
 		}
 
 

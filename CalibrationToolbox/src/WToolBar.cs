@@ -45,11 +45,11 @@ namespace CalibrationToolbox
 		{
 			base.OnPaint(e);
 			
-			Point cusorPoint = PointToClient(Control.MousePosition);
+			Point cursorPoint = PointToClient(Control.MousePosition);
 
 			foreach  (ToolBarButton btn in this.Buttons)
 			{
-				bool hot = btn.Rectangle.Contains(cusorPoint);
+				bool hot = btn.Rectangle.Contains(cursorPoint);
 
 				if(btn.Style != ToolBarButtonStyle.Separator)
 				{
@@ -63,11 +63,11 @@ namespace CalibrationToolbox
 		{
 			buttonRect = new Rectangle(buttonRect.X,buttonRect.Y,buttonRect.Width-1,buttonRect.Height-1);
 			
-			Point cusorPoint = PointToClient(Control.MousePosition);
+			Point cursorPoint = PointToClient(Control.MousePosition);
 
 			// The pressed look comes from the live mouse state rather than the toolbar's own
 			// button state, so it depends on the cursor position at paint time.
-			bool depressed = ( MouseButtons == MouseButtons.Left && btn.Rectangle.Contains(cusorPoint));
+			bool depressed = ( MouseButtons == MouseButtons.Left && btn.Rectangle.Contains(cursorPoint));
 
 			if (depressed && !m_bAlwaysNormalState)
 			{
@@ -104,8 +104,8 @@ namespace CalibrationToolbox
 
 				// The image is inset 2 pixels on the top and left and shrunk by 6 overall; a 23x22
 				// button after the 1-pixel trim becomes a 16x15 image area at offset 2,2.
-				int tmpA = 2, tmpB = 6;
-				buttonRect = new Rectangle(buttonRect.X+tmpA, buttonRect.Y+tmpA, buttonRect.Width-tmpB, buttonRect.Height-tmpB);
+				int iInset = 2, iShrink = 6;
+				buttonRect = new Rectangle(buttonRect.X+iInset, buttonRect.Y+iInset, buttonRect.Width-iShrink, buttonRect.Height-iShrink);
 				
 				g.DrawImage(img, buttonRect);
 				img.Dispose();
