@@ -563,18 +563,18 @@ CB_EXPORT int cbGetExtrinsicImagePars(int in_iImageId, double* out_TransVect, do
 	}
 }
 
-CB_EXPORT int cbGetCovariationSize(int* out_iCovMatrixSize)
+CB_EXPORT int cbGetCovariationSize(int* out_dCovMatrixSize)
 {
-	out_iCovMatrixSize[0] = g_Result.status ? 8 : 0;
+	out_dCovMatrixSize[0] = g_Result.status ? 8 : 0;
 	return g_Result.status;
 }
 
-CB_EXPORT int cbGetCovariationMatrix(double* out_iCovMatrix)
+CB_EXPORT int cbGetCovariationMatrix(double* out_dCovMatrix)
 {
 	if(!g_Result.status)
 		return 0;
 	for(int k = 0; k < 64; k++)
-		out_iCovMatrix[k] = g_Result.cov.val[k];
+		out_dCovMatrix[k] = g_Result.cov.val[k];
 	return 1;
 }
 

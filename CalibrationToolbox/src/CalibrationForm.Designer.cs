@@ -24,7 +24,7 @@ namespace CalibrationToolbox
 			this.SaveProjectMenu = new System.Windows.Forms.MenuItem();
 			this.SaveAsMenu = new System.Windows.Forms.MenuItem();
 			this.CloseProjectMenu = new System.Windows.Forms.MenuItem();
-			this.Seperator2 = new System.Windows.Forms.MenuItem();
+			this.Separator2 = new System.Windows.Forms.MenuItem();
 			this.LanguageMenu = new System.Windows.Forms.MenuItem();
 			this.EnglishMenu = new System.Windows.Forms.MenuItem();
 			this.RussianMenu = new System.Windows.Forms.MenuItem();
@@ -35,7 +35,7 @@ namespace CalibrationToolbox
 			this.menuItem6 = new System.Windows.Forms.MenuItem();
 			this.AddImageMenu = new System.Windows.Forms.MenuItem();
 			this.RemoveImageMenu = new System.Windows.Forms.MenuItem();
-			this.RemovaAllImagesMenu = new System.Windows.Forms.MenuItem();
+			this.RemoveAllImagesMenu = new System.Windows.Forms.MenuItem();
 			this.menuItem5 = new System.Windows.Forms.MenuItem();
 			this.ImportFromVideoMenu = new System.Windows.Forms.MenuItem();
 			this.menuItem7 = new System.Windows.Forms.MenuItem();
@@ -146,7 +146,7 @@ namespace CalibrationToolbox
 																					 this.SaveProjectMenu,
 																					 this.SaveAsMenu,
 																					 this.CloseProjectMenu,
-																					 this.Seperator2,
+																					 this.Separator2,
 																					 this.LanguageMenu,
 																					 this.menuItem10,
 																					 this.ExitMenu});
@@ -188,10 +188,10 @@ namespace CalibrationToolbox
 			this.CloseProjectMenu.Text = "Close";
 			this.CloseProjectMenu.Click += new System.EventHandler(this.CloseProjectMenuItem_Click);
 			// 
-			// Seperator2
+			// Separator2
 			// 
-			this.Seperator2.Index = 5;
-			this.Seperator2.Text = "-";
+			this.Separator2.Index = 5;
+			this.Separator2.Text = "-";
 			// 
 			// LanguageMenu
 			// 
@@ -232,7 +232,7 @@ namespace CalibrationToolbox
 																						   this.menuItem6,
 																						   this.AddImageMenu,
 																						   this.RemoveImageMenu,
-																						   this.RemovaAllImagesMenu,
+																						   this.RemoveAllImagesMenu,
 																						   this.menuItem5,
 																						   this.ImportFromVideoMenu,
 																						   this.menuItem7,
@@ -270,11 +270,11 @@ namespace CalibrationToolbox
 			this.RemoveImageMenu.Text = "Remove image";
 			this.RemoveImageMenu.Click += new System.EventHandler(this.RemoveImageMenu_Click);
 			// 
-			// RemovaAllImagesMenu
+			// RemoveAllImagesMenu
 			// 
-			this.RemovaAllImagesMenu.Index = 4;
-			this.RemovaAllImagesMenu.Text = "Remove all images";
-			this.RemovaAllImagesMenu.Click += new System.EventHandler(this.RemovaAllImagesMenu_Click);
+			this.RemoveAllImagesMenu.Index = 4;
+			this.RemoveAllImagesMenu.Text = "Remove all images";
+			this.RemoveAllImagesMenu.Click += new System.EventHandler(this.RemoveAllImagesMenu_Click);
 			// 
 			// menuItem5
 			// 
@@ -353,7 +353,7 @@ namespace CalibrationToolbox
 																							 this.AlwaysResizeMenu,
 																							 this.IffailureResizeMenu});
 			this.ResizeMethodMenu.Text = "Reduce resolution before detecting";
-			this.ResizeMethodMenu.Click += new System.EventHandler(this.menuItem9_Click_1);
+			this.ResizeMethodMenu.Click += new System.EventHandler(this.ResizeMethodMenu_Click);
 			// 
 			// NeverResizeMenu
 			// 
@@ -372,7 +372,7 @@ namespace CalibrationToolbox
 			this.IffailureResizeMenu.Checked = true;
 			this.IffailureResizeMenu.Index = 2;
 			this.IffailureResizeMenu.Text = "If failure with source size";
-			this.IffailureResizeMenu.Click += new System.EventHandler(this.menuItem13_Click);
+			this.IffailureResizeMenu.Click += new System.EventHandler(this.IffailureResizeMenu_Click);
 			// 
 			// menuItem2
 			// 
@@ -519,7 +519,7 @@ namespace CalibrationToolbox
 			// 
 			this.ExportIntrinsicDistortMenu.Index = 7;
 			this.ExportIntrinsicDistortMenu.Text = "Intrinsic camera parameters with distortion";
-			this.ExportIntrinsicDistortMenu.Click += new System.EventHandler(this.menuItem9_Click);
+			this.ExportIntrinsicDistortMenu.Click += new System.EventHandler(this.ExportIntrinsicDistortMenu_Click);
 			// 
 			// menuItem12
 			// 

@@ -82,7 +82,7 @@ namespace CalibrationToolbox
 		private System.Windows.Forms.ToolBarButton ImportFromVideoBut;
 		private WToolBar ImagesToolbar;
 		private System.Windows.Forms.MenuItem FileMenu;
-		private System.Windows.Forms.MenuItem Seperator2;
+		private System.Windows.Forms.MenuItem Separator2;
 		private System.Windows.Forms.MenuItem ObjSizeMenu;
 		private System.Windows.Forms.MenuItem ObjDetectMenu;
 		private System.Windows.Forms.MenuItem menuItem1;
@@ -145,7 +145,7 @@ namespace CalibrationToolbox
 		private System.Windows.Forms.ProgressBar cbProgressBar;
 		private System.Windows.Forms.Button StopButton;
 		private System.Windows.Forms.MenuItem UndistortSelImItem;
-		private System.Windows.Forms.MenuItem RemovaAllImagesMenu;
+		private System.Windows.Forms.MenuItem RemoveAllImagesMenu;
 		private MyTabPage DensityPage;
 		private System.Windows.Forms.MenuItem ExportCovariationMenu;
 		private System.Windows.Forms.ToolBarButton NewProjectBut;
@@ -309,10 +309,10 @@ namespace CalibrationToolbox
 		/// as large as the matrix. This call is the size query declared for it.
 		/// </summary>
 		[DllImport("CalibrationSolverMdl.dll")]
-		public static extern int cbGetCovariationSize(int[] out_iCovMatrixSize);
+		public static extern int cbGetCovariationSize(int[] out_dCovMatrixSize);
 
 		[DllImport("CalibrationSolverMdl.dll")]
-		public static extern int cbGetCovariationMatrix(double[] out_iCovMatrix);
+		public static extern int cbGetCovariationMatrix(double[] out_dCovMatrix);
 
 		[DllImport("CalibrationSolverMdl.dll")]
 		public static extern void cbGetDistortion(double[] out_Dist, double[] out_DistErr);

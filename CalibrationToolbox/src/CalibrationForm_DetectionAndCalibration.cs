@@ -20,15 +20,15 @@ namespace CalibrationToolbox
 	{
         private void DetectAllImagesProcess() 	// Поиск углов на всех изображениях. 
         {             
-            string message = rm.GetString("error_title", culture);
-            string error_caption;
+            string error_caption = rm.GetString("error_title", culture);
+            string message;
             bool all_ok = true;
             
             try
             {
 		        this.Invoke((MethodInvoker)delegate { cbTabCtrl.SelectedTab = ObjDetectPage; });
             }
-            catch(Exception e)
+            catch(Exception)
             {
             }
             cbProgressBar.Minimum = 0;
@@ -61,8 +61,8 @@ namespace CalibrationToolbox
 		            }
 		            catch(Exception e)
 		            {
-		                error_caption = e.Message;
-			            MessageBox.Show(error_caption, message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		                message = e.Message;
+			            MessageBox.Show(message, error_caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			            all_ok = false;
 		            }
 	            }
@@ -79,7 +79,7 @@ namespace CalibrationToolbox
                 ShowImage(0);
 	            });
 	        }
-	        catch (Exception e)
+	        catch (Exception)
 	        {
 	        }
  		} // DetectAllImagesProcess()
@@ -251,19 +251,19 @@ namespace CalibrationToolbox
         {
 	        if (SqrDetMenu.Checked == true)
 	        {
-		        return 0;
+		        return (int)ObjDetectionMethod.SQUARE_METHOD;
 	        }
 	        if (HolesDetMenu.Checked == true)
 	        {
-		        return 1;
+		        return (int)ObjDetectionMethod.HOLES_METHOD;
 	        }
 	        if (OpenCVDetMenu.Checked == true)
 	        {
-		        return 2;
+		        return (int)ObjDetectionMethod.OPENCV_NATIVE;
 	        }
 	        if (CombDetMenu.Checked == true)
 	        {
-		        return 3;
+		        return (int)ObjDetectionMethod.COMBINATED_METHOD;
 	        }
 	        return -1;
         } // GetDetectMethodIndex()
@@ -276,15 +276,15 @@ namespace CalibrationToolbox
         {
 	        if (NeverResizeMenu.Checked == true)
 	        {
-		        return 0;
+		        return (int)ObjDetectionResizing.RESIZE_NEVER;
 	        }
 	        if (AlwaysResizeMenu.Checked == true)
 	        {
-		        return 1;
+		        return (int)ObjDetectionResizing.RESIZE_ALWAYS;
 	        }
 	        if (IffailureResizeMenu.Checked == true)
 	        {
-		        return 2;
+		        return (int)ObjDetectionResizing.RESIZE_IFFAILURE;
 	        }	        
 	        return -1;
         } // GetDetectResizing()
@@ -297,15 +297,15 @@ namespace CalibrationToolbox
         {
         	if (NativeCbTypeMenu.Checked == true)
 	        {
-		        return 0;
+		        return (int)CalibType.NATIVE_TYPE;
 	        }
 	        if (ModifCbTypeMenu.Checked == true)
 	        {
-		        return 1;
+		        return (int)CalibType.MODIFIED_TYPE;
 	        }
 	        if (NewCbTypeMenu.Checked == true)
 	        {
-		        return 2;
+		        return (int)CalibType.NEW_TYPE;
 	        }
 	        return -1;
         } // GetCbTypeIndex()
@@ -493,7 +493,7 @@ namespace CalibrationToolbox
     			ImportFromVideoBut.Enabled = false;
     			RemoveImageMenu.Enabled = false;
     			RemoveImageBut.Enabled = false;
-    			RemovaAllImagesMenu.Enabled = false;
+    			RemoveAllImagesMenu.Enabled = false;
                 ImportFromVideoMenu.Enabled = false;
     			
                 ObjSizeMenu.Enabled = false;
@@ -546,7 +546,7 @@ namespace CalibrationToolbox
                 {
         			RemoveImageMenu.Enabled = true;
      			    RemoveImageBut.Enabled = true;
-				    RemovaAllImagesMenu.Enabled = true;
+				    RemoveAllImagesMenu.Enabled = true;
     			    
         			DetectImageMenu.Enabled = true;
     			    DetectButton.Enabled = true;
@@ -614,7 +614,7 @@ namespace CalibrationToolbox
                 {
 	    			RemoveImageMenu.Enabled = false;
 	    			RemoveImageBut.Enabled = false;
-					RemovaAllImagesMenu.Enabled = false;
+					RemoveAllImagesMenu.Enabled = false;
 
 	    			DetectImageMenu.Enabled = false;
 				    DetectButton.Enabled = false;
@@ -795,7 +795,7 @@ namespace CalibrationToolbox
 	        
 	        bool all_ok = true;
 	        
-	        string message = rm.GetString("error_title", culture);
+	        string error_caption = rm.GetString("error_title", culture);
 	        
 	        string[] DT;
 	        
@@ -805,8 +805,8 @@ namespace CalibrationToolbox
 	        // but every later step is skipped, and the cursor is restored at the end.
 	        if (all_ok == true && calib_images < 2)
 	        {
-		        string error_caption = rm.GetString("TooLittleImages", culture);
-	            MessageBox.Show(error_caption, message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+		        string message = rm.GetString("TooLittleImages", culture);
+	            MessageBox.Show(message, error_caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 	            all_ok = false;
 	        }
 	        
@@ -832,7 +832,7 @@ namespace CalibrationToolbox
 	        {
 		        // This is the position of the image within ImagesID. The position, not the id,
 		        // indexes the per-image arrays.
-		        int m_id = GetIndexByVal(ImagesID, image_id);
+		        int image_pos = GetIndexByVal(ImagesID, image_id);
 		        cbGetDetectedMask(image_id, GridsMask);
 		        for (int n = 0; n < boards; n++)
 		        {
@@ -843,7 +843,7 @@ namespace CalibrationToolbox
 			        {
 				        // Only boards marked as detected on this image count toward its point
 				        // total. This total sizes the packed ImagePointsX/Y arrays below.
-				        IntrinsicImagesCount[m_id] += max;	// расчет общего кол-ва найденных углов для данного изображения
+				        IntrinsicImagesCount[image_pos] += max;	// расчет общего кол-ва найденных углов для данного изображения
 			        }
 			        // max_grid is the largest corner count of any board. It gives every image an
 			        // equal stride in AllPointsX/Y, whose size is calib_images * max_grid.
@@ -852,7 +852,7 @@ namespace CalibrationToolbox
 				        max_grid = max;
 			        }
 		        }
-		        sum_images_count += IntrinsicImagesCount[m_id];
+		        sum_images_count += IntrinsicImagesCount[image_pos];
 	        }
 
 	        double[] ImagePointsX = new double[sum_images_count];		// массив координат углов по X
@@ -1027,15 +1027,15 @@ namespace CalibrationToolbox
 		        
 				for (i = 0; i < ImagesID.Length; i++)
 				{
-					int PointCount = 0;
-					// PointCount adds up the detected-board mask flags, so it is one entry per
+					int DetectedBoardCount = 0;
+					// DetectedBoardCount adds up the detected-board mask flags, so it is one entry per
 					// detected board on the image, not one per corner.
 					for (j = 0; j < boards; j++)
 					{
-						PointCount += AllDetectedMask[i][j];
+						DetectedBoardCount += AllDetectedMask[i][j];
 					}
-					DeviationsX = new double[PointCount];
-					DeviationsY = new double[PointCount];
+					DeviationsX = new double[DetectedBoardCount];
+					DeviationsY = new double[DetectedBoardCount];
 					cbGetImageErrors(i, DeviationsX, DeviationsY);
 					// A value of -1 in the first slot means no errors are available for this
 					// image. The previously stored errors are then kept.

@@ -16,7 +16,7 @@ namespace CalibrationToolbox
 		void ZhangExportMenu_Click(object sender, System.EventArgs e)
 		{
 			int iSelImageCount = GetSelectedImageCount();
-			int iImageId = 0;
+			int iMaskIndex = 0;
 			int iNbPointsPerView = 0;
 			double[] dScPointsX;
 			double[] dScPointsY;
@@ -47,7 +47,7 @@ namespace CalibrationToolbox
 			//====== point coordinates ===
 			FileInfo Fileout;
 			StreamWriter sw = null;
-			int diff;
+			int iPointIndex;
 			int iTemplateOffset;
 
 			double valX;
@@ -112,9 +112,9 @@ namespace CalibrationToolbox
 					iNbPointsPerView += (CalibrationForm.cbGetBoardWidth(iterTemplates)-1) * (CalibrationForm.cbGetBoardHeight(iterTemplates)-1);
 				}
 				
-				// One used-flag per (image, board) pair, read as iUsedImageId[i * iNumbTemplates +
+				// One detected flag per (image, board) pair, read as iDetectedMask[i * iNumbTemplates +
 				// j]; the point arrays hold iNbPointsPerView entries per selected image.
-				int[] iUsedImageId = new int[iSelImageCount * iNumbTemplates];
+				int[] iDetectedMask = new int[iSelImageCount * iNumbTemplates];
 				dScPointsX = new double[iSelImageCount * iNbPointsPerView];
 				dScPointsY = new double[iSelImageCount * iNbPointsPerView];
 				dWPointsX = new double[iSelImageCount * iNbPointsPerView];
@@ -137,7 +137,7 @@ namespace CalibrationToolbox
 
 				if (bProceed)
 				{
-					bProceed = GetExportInfo(iCorresImageID, iUsedImageId, dScPointsX, dScPointsY, dWPointsX, dWPointsY);
+					bProceed = GetExportInfo(iCorresImageID, iDetectedMask, dScPointsX, dScPointsY, dWPointsX, dWPointsY);
 				}
 				
 				if (bProceed)
@@ -153,7 +153,7 @@ namespace CalibrationToolbox
 						if (!bProceed)
 							break;
 						
-						diff = 0;
+						iPointIndex = 0;
 
 						//==== get output file name =============
 						CalibrationForm.cbGetImagePath(iCorresImageID[i], lpImPath);
@@ -184,12 +184,12 @@ namespace CalibrationToolbox
 								iTemplateOffset = 0;
 								for (int j = 0; j < iNumbTemplates; j++)
 								{
-									iImageId = i * iNumbTemplates + j;
-									int iTemplate = iUsedImageId[iImageId];
+									iMaskIndex = i * iNumbTemplates + j;
+									int iBoardDetected = iDetectedMask[iMaskIndex];
 
 									// A board not found in this image is skipped, as in the 3D
 									// file, so the two files keep their rows in step.
-									for (int jj = 0; iTemplate == 1 && jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
+									for (int jj = 0; iBoardDetected == 1 && jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
 									{
 										for (int ii = 0; ii < CalibrationForm.cbGetBoardWidth(j)-1; ii++)
 										{
@@ -200,14 +200,14 @@ namespace CalibrationToolbox
 											// Example: boards of 9x7 and 5x4 squares give 48 + 12
 											// = 60 points per view; image 2, board 1, row 1,
 											// column 2 gives 120 + 48 + 4 + 2 = 174.
-											diff = i * iNbPointsPerView + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
+											iPointIndex = i * iNbPointsPerView + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
 											sw.Write("  ");
 											// The used-board flag is 1 here, so the coordinate is
 											// written as it is.
-											valX = dScPointsX[diff] * iTemplate;
+											valX = dScPointsX[iPointIndex] * iBoardDetected;
 											sw.Write(valX.ToString("E", nfi));
 											sw.Write("  ");
-											valY = dScPointsY[diff] * iTemplate;
+											valY = dScPointsY[iPointIndex] * iBoardDetected;
 											sw.Write(valY.ToString("E", nfi));
 										}
 										sw.Write(sw.NewLine);
@@ -239,7 +239,7 @@ namespace CalibrationToolbox
 							if (!bProceed)
 								break;
 
-							diff = 0;
+							iPointIndex = 0;
 
 							//==== get output file name =============
 							CalibrationForm.cbGetImagePath(iCorresImageID[i], lpImPath);
@@ -271,17 +271,17 @@ namespace CalibrationToolbox
 									{
 										// As in the 2D file, a board not found in this image is
 										// skipped entirely here.
-										if (iUsedImageId[i * iNumbTemplates + j] == 1)
+										if (iDetectedMask[i * iNumbTemplates + j] == 1)
 										{
 											for (int jj = 0; jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
 											{
 												for (int ii = 0; ii < CalibrationForm.cbGetBoardWidth(j)-1; ii++)
 												{
-													diff = iNbPointsPerView * i + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
+													iPointIndex = iNbPointsPerView * i + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
 													sw.Write("  ");
-													sw.Write(dWPointsX[diff].ToString("E", nfi));
+													sw.Write(dWPointsX[iPointIndex].ToString("E", nfi));
 													sw.Write("  ");
-													sw.Write(dWPointsY[diff].ToString("E", nfi));
+													sw.Write(dWPointsY[iPointIndex].ToString("E", nfi));
 												}
 												sw.Write(sw.NewLine);
 											}
@@ -320,7 +320,6 @@ namespace CalibrationToolbox
 		void WH_ExportMenu_Click(object sender, System.EventArgs e)
 		{
 			int iSelImageCount = GetSelectedImageCount();
-			int iImageId = 0;
 			int iNbPointsPerView = 0;
 			double[] dScPointsX;
 			double[] dScPointsY;
@@ -343,7 +342,7 @@ namespace CalibrationToolbox
 			FileInfo Fileout;
 			StreamWriter sw = null;
 			
-			int diff;
+			int iPointIndex;
 			int iTemplateOffset;
 			double valZ;
 			
@@ -412,7 +411,7 @@ namespace CalibrationToolbox
 					iNbPointsPerView += (CalibrationForm.cbGetBoardWidth(iterTemplates)-1) * (CalibrationForm.cbGetBoardHeight(iterTemplates)-1);
 				}
 				
-				int[] iUsedImageId = new int[iSelImageCount * iNumbTemplates];
+				int[] iDetectedMask = new int[iSelImageCount * iNumbTemplates];
 				dScPointsX = new double[iSelImageCount * iNbPointsPerView];
 				dScPointsY = new double[iSelImageCount * iNbPointsPerView];
 				dWPointsX = new double[iSelImageCount * iNbPointsPerView];
@@ -436,7 +435,7 @@ namespace CalibrationToolbox
 
 				if (bProceed)
 				{
-					bProceed = GetExportInfo(iCorresImageID, iUsedImageId, dScPointsX, dScPointsY, dWPointsX, dWPointsY);
+					bProceed = GetExportInfo(iCorresImageID, iDetectedMask, dScPointsX, dScPointsY, dWPointsX, dWPointsY);
 				}
 				
 				if (bProceed)
@@ -476,32 +475,32 @@ namespace CalibrationToolbox
 							try
 							{
 								sw = Fileout.CreateText();
-								diff = 0;
+								iPointIndex = 0;
 								iTemplateOffset = 0;
 								
 								for (int j = 0; j < iNumbTemplates; j++)
 								{
-									if (iUsedImageId[i * iNumbTemplates + j] == 1)
+									if (iDetectedMask[i * iNumbTemplates + j] == 1)
 									{
 										for (int jj = 0; jj < CalibrationForm.cbGetBoardHeight(j)-1; jj++)
 										{
 											for (int ii = 0; ii < CalibrationForm.cbGetBoardWidth(j)-1; ii++)
 											{
-												diff = i * iNbPointsPerView + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
+												iPointIndex = i * iNbPointsPerView + iTemplateOffset + (jj * (CalibrationForm.cbGetBoardWidth(j)-1)) + ii;
 												sw.Write("  ");
-												sw.Write(dWPointsX[diff].ToString("E", nfi));
+												sw.Write(dWPointsX[iPointIndex].ToString("E", nfi));
 												sw.Write("  ");
-												sw.Write(dWPointsY[diff].ToString("E", nfi));
+												sw.Write(dWPointsY[iPointIndex].ToString("E", nfi));
 												sw.Write("  ");
 												// Board points lie in the board plane, so Z is
 												// written as 0 for every point.
 												valZ = 0;
 												sw.Write(valZ.ToString("E", nfi));
 												sw.Write("  ");
-												valX = dScPointsX[diff];
+												valX = dScPointsX[iPointIndex];
 												sw.Write(valX.ToString("E", nfi));
 												sw.Write("  ");
-												valY = dScPointsY[diff];
+												valY = dScPointsY[iPointIndex];
 												sw.Write(valY.ToString("E", nfi));
 												sw.Write(sw.NewLine);
 											}
@@ -638,7 +637,7 @@ namespace CalibrationToolbox
 		{
 			int iSelectedImageCount = GetSelectedImageCount();
 			double[] dTransVect;
-			double[] dRotationVect;
+			double[] dRotationMatrix;
 			double[] dInvExtrMat;
 			bool bProceed = true;
 
@@ -685,7 +684,7 @@ namespace CalibrationToolbox
 			dTransVect = new double[3];
 			// Receives translation 3, rotation 3x3 = 9 and a 4x4 matrix = 16 values, filled row by
 			// row.
-			dRotationVect = new double[9];
+			dRotationMatrix = new double[9];
 			dInvExtrMat = new double[16];
 			iUsedIndex = new int[iSelectedImageCount];
 
@@ -755,7 +754,7 @@ namespace CalibrationToolbox
 					
 					// Any image without extrinsic data stops the whole loop with an error; files
 					// already written are kept.
-					if (bProceed && CalibrationForm.cbGetExtrinsicImagePars(i, dTransVect, dRotationVect, dInvExtrMat) == 0)
+					if (bProceed && CalibrationForm.cbGetExtrinsicImagePars(i, dTransVect, dRotationMatrix, dInvExtrMat) == 0)
 					{
 						bProceed = false;
 						sMessage = rm.GetString("NoDataExport", culture);
@@ -847,7 +846,7 @@ namespace CalibrationToolbox
 			string sMessage;
 			string sErrorTitle = rm.GetString("error_title", culture);
 			double[] dXFocLen, dYFocLen, dXPrincPoint, dYPrincPoint;
-			double[] dExtrinsicPars, dTransVect, dRotationVect, dDist, dDistErr;
+			double[] dInvExtrMat, dTransVect, dRotationMatrix, dDist, dDistErr;
 			double dZero = 0;
 
 			this.Cursor = Cursors.WaitCursor;
@@ -867,8 +866,8 @@ namespace CalibrationToolbox
 			dXPrincPoint = new double[1];
 			dYPrincPoint = new double[1];
 			dTransVect = new double[3];
-			dRotationVect = new double[9];
-			dExtrinsicPars = new double[16];
+			dRotationMatrix = new double[9];
+			dInvExtrMat = new double[16];
 			
 			if (bProceed && CalibrationForm.cbGetIntrinsicPars(dXFocLen, dYFocLen, dXPrincPoint, dYPrincPoint) == 0)
 			{
@@ -879,7 +878,7 @@ namespace CalibrationToolbox
 			
 			// Extrinsics of image 0 are required even for the plain intrinsic export, so a
 			// calibration without them yields no file.
-			if (bProceed && CalibrationForm.cbGetExtrinsicImagePars(0, dTransVect, dRotationVect, dExtrinsicPars) == 0)
+			if (bProceed && CalibrationForm.cbGetExtrinsicImagePars(0, dTransVect, dRotationMatrix, dInvExtrMat) == 0)
 			{
 				bProceed = false;
 				sMessage=rm.GetString("NoDataExport", culture);
@@ -1009,10 +1008,10 @@ namespace CalibrationToolbox
 
 						for (int i = 0; i < 4; i++)
 						{
-							sLine = dExtrinsicPars[i * 4].ToString("N", nfi) + "  ";
-							sLine = sLine + dExtrinsicPars[i * 4 + 1].ToString("N", nfi) + "  ";
-							sLine = sLine + dExtrinsicPars[i * 4 + 2].ToString("N", nfi) + "  ";
-							sLine += dExtrinsicPars[i * 4 + 3].ToString("N", nfi);
+							sLine = dInvExtrMat[i * 4].ToString("N", nfi) + "  ";
+							sLine = sLine + dInvExtrMat[i * 4 + 1].ToString("N", nfi) + "  ";
+							sLine = sLine + dInvExtrMat[i * 4 + 2].ToString("N", nfi) + "  ";
+							sLine += dInvExtrMat[i * 4 + 3].ToString("N", nfi);
 							sw.WriteLine(sLine);
 						}
 					}

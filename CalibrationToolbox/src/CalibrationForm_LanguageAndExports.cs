@@ -153,7 +153,7 @@ namespace CalibrationToolbox
             this.ImportFromVideoMenu.Text = rm.GetString("ImportFromVideoMenu", culture);
             this.CheckAllMenu.Text = rm.GetString("CheckAll", culture);
             this.UnCheckAllMenu.Text = rm.GetString("UnCheckAll", culture);
-            this.RemovaAllImagesMenu.Text = rm.GetString("RemoveAllImages", culture);
+            this.RemoveAllImagesMenu.Text = rm.GetString("RemoveAllImages", culture);
             
             this.CalibrationMainMenu.Text = "&" + rm.GetString("CalibrationMainMenu", culture);
             this.FieldSizeMenu.Text = rm.GetString("FieldSizeMenu", culture);
@@ -242,14 +242,13 @@ namespace CalibrationToolbox
 		{
             // The startup path is passed to the form, presumably so it can find files relative to
             // the executable.
-            string sStartupPath = Application.StartupPath;
-			Application.Run(new CalibrationForm(sStartupPath));
+			Application.Run(new CalibrationForm(Application.StartupPath));
  		}
 
         /// <summary>
         /// Exporting calibration results to file (user defined directory, with chosen suffix)
         /// </summary>
-        private void menuItem9_Click(object sender, System.EventArgs e)
+        private void ExportIntrinsicDistortMenu_Click(object sender, System.EventArgs e)
         {
 
             // Each step below runs only while bCont is still true. A failed check, a cancelled
@@ -270,14 +269,9 @@ namespace CalibrationToolbox
             string sAskMessage = ""; 
             string sErrorTitle = rm.GetString("error_title", culture); 
 
-            MessageBoxDialog mb = new MessageBoxDialog();
             ExportCalibData oExportCalibData;
 
             StringBuilder ImPath = new StringBuilder(m_iStrSize);
-            string sAskAgain = rm.GetString("ask_again", culture); 
-            string sYesText = rm.GetString("yes_text", culture); 
-            string sNoText = rm.GetString("no_text", culture); 
-            string sOverwrite = rm.GetString("SaveProjectQuestionTitle", culture); 
 
             this.Cursor = Cursors.WaitCursor;
 
@@ -378,15 +372,15 @@ namespace CalibrationToolbox
 
 					// The file holds the 3x3 camera matrix, one row per line: fx 0 cx / 0 fy cy /
 					// 0 0 1. Skew is always written as zero.
-					sWriteStr = FocX[0].ToString("N", (IFormatProvider) this.nfi) + "  "; 
+					sWriteStr = FocX[0].ToString("N", this.nfi) + "  "; 
 					sWriteStr += "0  ";
-					sWriteStr += PrincX[0].ToString("N", (IFormatProvider) this.nfi);
+					sWriteStr += PrincX[0].ToString("N", this.nfi);
 					OutputFile.Write(sWriteStr);
 					OutputFile.Write(OutputFile.NewLine);
 
 					sWriteStr = "0  ";
-					sWriteStr += FocY[0].ToString("N", (IFormatProvider) this.nfi) + "  ";
-					sWriteStr += PrincY[0].ToString("N", (IFormatProvider) this.nfi);
+					sWriteStr += FocY[0].ToString("N", this.nfi) + "  ";
+					sWriteStr += PrincY[0].ToString("N", this.nfi);
 					OutputFile.Write(sWriteStr);
 					OutputFile.Write(OutputFile.NewLine);
 
@@ -434,7 +428,7 @@ namespace CalibrationToolbox
 					// with no trailing newline.
 					for (int ii = 0; ii < 4; ii++)
 					{
-						sWriteStr += Dist[ii].ToString("N", (IFormatProvider) this.nfi);
+						sWriteStr += Dist[ii].ToString("N", this.nfi);
 						if (ii != 3) sWriteStr += " "; 
 					}
 					OutputFile.Write(sWriteStr);
@@ -486,15 +480,12 @@ namespace CalibrationToolbox
             }
         }
 
-        private void menuItem9_Click_1(object sender, EventArgs e)
+        private void ResizeMethodMenu_Click(object sender, EventArgs e)
         {
 
         }
 
-        /// <summary>
-        /// This handler belongs to the "resize if failure" item of the resize radio group.
-        /// </summary>
-        private void menuItem13_Click(object sender, EventArgs e)
+        private void IffailureResizeMenu_Click(object sender, EventArgs e)
         {
             NeverResizeMenu.Checked = false;
             AlwaysResizeMenu.Checked = false;
@@ -531,7 +522,7 @@ namespace CalibrationToolbox
             FileInfo FileInfoObj;
             StreamWriter OutputFile = null;
             
-            string sWriteFileName, ErrorMsg;
+            string ErrorMsg;
 
             string sWriteStr = "";
 
@@ -600,8 +591,7 @@ namespace CalibrationToolbox
                 nfi.NumberDecimalSeparator = ".";
                 nfi.NumberGroupSeparator = "";
 
-                sWriteFileName = saveFileDialog.FileName;
-                FileInfoObj = new FileInfo(sWriteFileName);
+                FileInfoObj = new FileInfo(saveFileDialog.FileName);
                 try
                 {
                     OutputFile = FileInfoObj.CreateText();
@@ -612,12 +602,12 @@ namespace CalibrationToolbox
                     {
                         if (ii != iBase)
                         { 
-                            sWriteStr = dT[ii*3].ToString("N", (IFormatProvider) nfi) + "  ";
-                            sWriteStr += dT[ii*3 + 1].ToString("N", (IFormatProvider) nfi) + "  ";
-                            sWriteStr += dT[ii*3 + 2].ToString("N", (IFormatProvider) nfi) + "  ";
-                            sWriteStr += dW[ii*3].ToString("N", (IFormatProvider) nfi) + "  ";
-                            sWriteStr += dW[ii*3 + 1].ToString("N", (IFormatProvider) nfi) + "  ";
-                            sWriteStr += dW[ii*3 + 2].ToString("N", (IFormatProvider) nfi);
+                            sWriteStr = dT[ii*3].ToString("N", nfi) + "  ";
+                            sWriteStr += dT[ii*3 + 1].ToString("N", nfi) + "  ";
+                            sWriteStr += dT[ii*3 + 2].ToString("N", nfi) + "  ";
+                            sWriteStr += dW[ii*3].ToString("N", nfi) + "  ";
+                            sWriteStr += dW[ii*3 + 1].ToString("N", nfi) + "  ";
+                            sWriteStr += dW[ii*3 + 2].ToString("N", nfi);
                             OutputFile.Write(sWriteStr);
                             OutputFile.Write(OutputFile.NewLine);
                         }

@@ -22,22 +22,22 @@ namespace CalibrationToolbox
         /// </summary>
         public bool GetExportInfo(int[] ImagesID, int[] pDetectedMask, double[] ImagePointsX, double[] ImagePointsY, double[] WorldPointsX, double[] WorldPointsY)
         {
-            int[] aCheckedBoardPoints;
-            int[] aDetectedBoardPts;
-            int[] aDetectionMask;
-            int[] aResizing;
+            int[] aPointCounts;
+            int[] aImageWidth;
+            int[] aImageHeight;
+            int[] aBoardDetected;
 
             int NumImages = ImagesID.Length;
             bool is_OK = true;
-            aCheckedBoardPoints = new int[NumImages];
-            aDetectedBoardPts = new int[1];
-            aDetectionMask = new int[1];
-            aResizing = new int[NumImages];
+            aPointCounts = new int[NumImages];
+            aImageWidth = new int[1];
+            aImageHeight = new int[1];
+            aBoardDetected = new int[NumImages];
 
             // The number of points on a board is the count of inner corners, one fewer than the
             // fields in each direction.
             int   NumBoardPointsAllBoards = 0;
-            int   NumDetectedPointsTotal = 0;
+            int   BoardPointsOffset = 0;
             // This first pass only sums the block size. The second pass needs the full per-image
             // stride before it can place any board.
             for(int iCurrentBoard = 0; iCurrentBoard < cbGetBoardCount(); iCurrentBoard++)
@@ -57,7 +57,7 @@ namespace CalibrationToolbox
 
                 // A failure stops the board loop. The masks below are still copied, but world
                 // points are skipped and false is returned.
-                is_OK = GetDetectionInfo(NumImages, iCurrentBoard, ImagesID, aCheckedBoardPoints, aDetectedBoardPts, aDetectionMask, aDetectedBoardPointsX, aDetectedBoardPointsY, aResizing);
+                is_OK = GetDetectionInfo(NumImages, iCurrentBoard, ImagesID, aPointCounts, aImageWidth, aImageHeight, aDetectedBoardPointsX, aDetectedBoardPointsY, aBoardDetected);
                 if (is_OK == false)
                     break;
 
@@ -65,19 +65,19 @@ namespace CalibrationToolbox
                 {
                     // Only as many points as the board reports for that image are copied. Slots of
                     // a board not found in an image keep whatever the caller put there.
-                    for (int k = 0; k < aCheckedBoardPoints[iCurrentImage]; k++)
+                    for (int k = 0; k < aPointCounts[iCurrentImage]; k++)
                     {
                         // The source is read with the stride of the first image's point count, so
                         // it assumes every image reports the same count for this board. The value
-                        // is then scaled by that image's resizing factor to return to full-image
-                        // coordinates.
-                        ImagePointsX[iCurrentImage * NumBoardPointsAllBoards + NumDetectedPointsTotal + k] = aDetectedBoardPointsX[iCurrentImage * aCheckedBoardPoints[0] + k] * aResizing[iCurrentImage];
-                        ImagePointsY[iCurrentImage * NumBoardPointsAllBoards + NumDetectedPointsTotal + k] = aDetectedBoardPointsY[iCurrentImage * aCheckedBoardPoints[0] + k] * aResizing[iCurrentImage];
+                        // is then multiplied by that image's found flag, so a board not found there
+                        // gives zeros.
+                        ImagePointsX[iCurrentImage * NumBoardPointsAllBoards + BoardPointsOffset + k] = aDetectedBoardPointsX[iCurrentImage * aPointCounts[0] + k] * aBoardDetected[iCurrentImage];
+                        ImagePointsY[iCurrentImage * NumBoardPointsAllBoards + BoardPointsOffset + k] = aDetectedBoardPointsY[iCurrentImage * aPointCounts[0] + k] * aBoardDetected[iCurrentImage];
                     }
                 }
                 // Advances the offset of the next board inside each image block. It has to match
                 // the size that was summed in the first pass.
-                NumDetectedPointsTotal += (cbGetBoardWidth(iCurrentBoard)-1) * (cbGetBoardHeight(iCurrentBoard)-1);
+                BoardPointsOffset += (cbGetBoardWidth(iCurrentBoard)-1) * (cbGetBoardHeight(iCurrentBoard)-1);
             }
             int Index = 0;
             int NumBoards = cbGetBoardCount();
@@ -117,7 +117,7 @@ namespace CalibrationToolbox
                     cbGetWorldPoints(aBoardWidth, aBoardHeight, aFieldSize, NumImages, NumBoards, pDetectedMask, aBoardWorldPointsX, aBoardWorldPointsY);
                     for (Index = 0; Index < NumImages; Index++)
                     {
-                        int BoardNumPointsAllBoards = 0;
+                        int WorldBoardPointsOffset = 0;
                         for (int iCurrentBoard = 0; iCurrentBoard < NumBoards;iCurrentBoard++)
                         {
                             int BoardNumPoints = (cbGetBoardWidth(iCurrentBoard) - 1) * (cbGetBoardHeight(iCurrentBoard) - 1);
@@ -125,15 +125,15 @@ namespace CalibrationToolbox
                             {
                                 for (int k = 0; k < BoardNumPoints; k++)
                                 {
-                                    WorldPointsX[Index * NumBoardPointsAllBoards + BoardNumPointsAllBoards + k] = aBoardWorldPointsX[iCurrentOutputPoint];
-                                    WorldPointsY[Index * NumBoardPointsAllBoards + BoardNumPointsAllBoards + k] = aBoardWorldPointsY[iCurrentOutputPoint];
+                                    WorldPointsX[Index * NumBoardPointsAllBoards + WorldBoardPointsOffset + k] = aBoardWorldPointsX[iCurrentOutputPoint];
+                                    WorldPointsY[Index * NumBoardPointsAllBoards + WorldBoardPointsOffset + k] = aBoardWorldPointsY[iCurrentOutputPoint];
                                     iCurrentOutputPoint++;
                                 }
                             }
                             
                             // The offset advances for undetected boards as well, which keeps world
                             // and image slots aligned.
-                            BoardNumPointsAllBoards += BoardNumPoints;
+                            WorldBoardPointsOffset += BoardNumPoints;
                         }
                     }
                 }
@@ -632,9 +632,9 @@ namespace CalibrationToolbox
 
             if (iFrameCount > m_iMaxFrameCount)
             {
-                string strFrameCountTooBig_Captption = rm.GetString("FrameCountTooBigCaption", culture);
+                string strFrameCountTooBigCaption = rm.GetString("FrameCountTooBigCaption", culture);
                 string strFrameCountTooBig = rm.GetString("FrameCountTooBig", culture);
-                MessageBox.Show(strFrameCountTooBig, strFrameCountTooBig_Captption);
+                MessageBox.Show(strFrameCountTooBig, strFrameCountTooBigCaption);
 
                 // Integer division gives the frame step. For example, 2500 frames with a maximum
                 // of 1000 use a step of 2, which loads about 1250 frames, so the loaded count can
@@ -708,7 +708,6 @@ namespace CalibrationToolbox
         private void AddImages(ArrayList in_vImageFiles)
         {
             string strError = rm.GetString("error_title", culture);
-            string sError;
             string strProcessName = rm.GetString("DAddImagesProcessName", culture);
             Boolean bActionSucceeded = true;
             Boolean bIsDuplicate;
@@ -745,8 +744,7 @@ namespace CalibrationToolbox
                     }
                     catch (Exception ex)
                     {
-                        sError = ex.Message;
-                        MessageBox.Show(sError, strError, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show(ex.Message, strError, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         bActionSucceeded = false;
                     }
                     // The loop stops on a user stop request or on the first failure that is not a
@@ -1102,7 +1100,7 @@ namespace CalibrationToolbox
             RemoveImage_Click();
         }
 
-        private void RemovaAllImagesMenu_Click(object sender, EventArgs e)
+        private void RemoveAllImagesMenu_Click(object sender, EventArgs e)
         {
             string strQuestion = rm.GetString("SaveProjectQuestionTitle", culture);
             string strText = rm.GetString("RemoveAllImagesQuestion", culture);
@@ -1169,18 +1167,16 @@ namespace CalibrationToolbox
 
         public void DetectImage(TreeNode ImageNode)
         {
-            int ImagesNumber = -1;
+            int ImageIndex = -1;
             int iPoints;
             int iRes;
-            int BoardIndex;
             int Method = GetDetectMethodIndex();
             int resizing = GetDetectResizing();
-            string sErrorText;
             string strError = rm.GetString("error_title", culture);
             int[] CheckedImg;
-            int[] AImgID;
-            int[] NumBoardPoints;
-            int[] FlagDetection;
+            int[] aPointCounts;
+            int[] aImageWidth;
+            int[] aImageHeight;
             double[] X;
             double[] Y;
 
@@ -1195,7 +1191,7 @@ namespace CalibrationToolbox
 
             if (ImageNode != null)
             {
-                ImagesNumber = ImageNode.Index;
+                ImageIndex = ImageNode.Index;
 
                 Int32 BoardCount = cbGetBoardCount();
                 Int32[] pDetectionMask = new Int32[BoardCount];
@@ -1205,12 +1201,11 @@ namespace CalibrationToolbox
                 {
                     // A thrown exception leaves resID at -1, so the image is treated as not
                     // detected.
-                    resID = cbObjectDetect(ImagesNumber, Method, resizing, pDetectionMask);
+                    resID = cbObjectDetect(ImageIndex, Method, resizing, pDetectionMask);
                 }
                 catch (Exception e)
                 {
-                    sErrorText = e.Message;
-                    MessageBox.Show(sErrorText, strError, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(e.Message, strError, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 if (resID == 1)
                 {
@@ -1218,10 +1213,10 @@ namespace CalibrationToolbox
                     ImageNode.Checked = true;
 
                     CheckedImg = new Int32[1];
-                    CheckedImg[0] = ImagesNumber;
-                    AImgID = new Int32[1];
-                    NumBoardPoints = new Int32[1];
-                    FlagDetection = new Int32[1];
+                    CheckedImg[0] = ImageIndex;
+                    aPointCounts = new Int32[1];
+                    aImageWidth = new Int32[1];
+                    aImageHeight = new Int32[1];
 
                     for (Int32 iCurrentBoard = 0; iCurrentBoard < BoardCount; iCurrentBoard++)
                     {
@@ -1236,21 +1231,21 @@ namespace CalibrationToolbox
                             Y = new double[iPoints];
 
                             // Reads back one image's points for this board, with one slot per
-                            // inner corner. Passing null for the resizing buffer means the points
-                            // are used as the library returns them.
-                            iRes = cbGetDetectionInfo(1, iCurrentBoard, CheckedImg, AImgID, NumBoardPoints, FlagDetection, X, Y, null);
+                            // inner corner. No found-flag buffer is needed: the board is known to
+                            // be found.
+                            iRes = cbGetDetectionInfo(1, iCurrentBoard, CheckedImg, aPointCounts, aImageWidth, aImageHeight, X, Y, null);
                             if (iRes == 1)
                             {
                                 PicBox.CurrentBoard = iCurrentBoard;
                                 // Points are laid out in rows of width-1 corners.
                                 PicBox.PointAlign = cbGetBoardWidth(iCurrentBoard) - 1;
-                                PicBox.SetDetectedPoints(X, Y, ImagesNumber, iCurrentBoard);
+                                PicBox.SetDetectedPoints(X, Y, ImageIndex, iCurrentBoard);
                                 PicBox.Refresh();
                             }
                         }
                     }
                 }
-                else if (cbGetImageStatus(ImagesNumber) == 0)
+                else if (cbGetImageStatus(ImageIndex) == 0)
                 {
                     ImageNode.ForeColor = m_UndetectedColor;
                     ImageNode.Checked = false;

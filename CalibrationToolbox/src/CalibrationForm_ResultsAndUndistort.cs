@@ -62,7 +62,7 @@ namespace CalibrationToolbox
             // set date of calibration
             itm = new System.Windows.Forms.ListViewItem();
             itm.Text = Str_CalibDate;
-            itm.SubItems.Add(in_CalibDate[(int)0].ToString());
+            itm.SubItems.Add(in_CalibDate[0].ToString());
             ResultsList.Items.Add(itm);
 
             // set image count
@@ -70,11 +70,11 @@ namespace CalibrationToolbox
             // Zero digits with the "N" format prints a count such as 12 as "12", not "12.000".
             nfi.NumberDecimalDigits = 0;
             itm.Text = Str_ImageCount;
-            itm.SubItems.Add(in_iImageCount[(int)0].ToString("N", nfi));
+            itm.SubItems.Add(in_iImageCount[0].ToString("N", nfi));
             ResultsList.Items.Add(itm);
 
             // set base template position
-            if ( m_iSelCalibType[(int)0] == 2 )
+            if ( m_iSelCalibType[0] == (int)CalibType.NEW_TYPE )
             {
                 itm = new System.Windows.Forms.ListViewItem();
                 nfi.NumberDecimalDigits = 0;
@@ -109,15 +109,15 @@ namespace CalibrationToolbox
             itm = new System.Windows.Forms.ListViewItem();
             nfi.NumberDecimalDigits = 3;
             itm.Text = Str_FocalLen;
-            str = "[ " + in_dF1[(int)0].ToString("N", nfi) + "  " + 
-                         in_dF2[(int)0].ToString("N", nfi) + " ]";
+            str = "[ " + in_dF1[0].ToString("N", nfi) + "  " + 
+                         in_dF2[0].ToString("N", nfi) + " ]";
 
             // Error bounds are shown only for target types 1 and 2. For other types
             // in_AllParsErrors is never read.
-            if ( in_iCbType[(int)0] == 1 || in_iCbType[(int)0] == 2 )
+            if ( in_iCbType[0] == (int)CalibType.MODIFIED_TYPE || in_iCbType[0] == (int)CalibType.NEW_TYPE )
             {
-                str = str + " ± [ " + in_AllParsErrors[(int)0].ToString("N", nfi) + "  " + 
-                                         in_AllParsErrors[(int)1].ToString("N", nfi) + " ]";
+                str = str + " ± [ " + in_AllParsErrors[0].ToString("N", nfi) + "  " + 
+                                         in_AllParsErrors[1].ToString("N", nfi) + " ]";
             }
 
             itm.SubItems.Add(str);
@@ -127,13 +127,13 @@ namespace CalibrationToolbox
             itm = new System.Windows.Forms.ListViewItem();
             nfi.NumberDecimalDigits = 3;
             itm.Text = Str_PP;
-            str = "[ " + in_dPrincipalX[(int)0].ToString("N", nfi) + "  " + 
-                         in_dPrincipalY[(int)0].ToString("N", nfi) + " ]";
+            str = "[ " + in_dPrincipalX[0].ToString("N", nfi) + "  " + 
+                         in_dPrincipalY[0].ToString("N", nfi) + " ]";
 
-            if ( in_iCbType[(int)0] == 1 || in_iCbType[(int)0] == 2  )
+            if ( in_iCbType[0] == (int)CalibType.MODIFIED_TYPE || in_iCbType[0] == (int)CalibType.NEW_TYPE  )
             {
-                str = str + " ± [ " + in_AllParsErrors[(int)2].ToString("N", nfi) + "  " + 
-                                         in_AllParsErrors[(int)3].ToString("N", nfi) + " ]";
+                str = str + " ± [ " + in_AllParsErrors[2].ToString("N", nfi) + "  " + 
+                                         in_AllParsErrors[3].ToString("N", nfi) + " ]";
             }
 
             itm.SubItems.Add(str);
@@ -143,17 +143,17 @@ namespace CalibrationToolbox
             itm = new System.Windows.Forms.ListViewItem();
             nfi.NumberDecimalDigits = 6;
             itm.Text = Str_DistCoeffs;
-            str = "[ " + in_Dist[(int)0].ToString("N", nfi) + "  " + 
-                         in_Dist[(int)1].ToString("N", nfi) + "  " + 
-                         in_Dist[(int)2].ToString("N", nfi) + "  " + 
-                         in_Dist[(int)3].ToString("N", nfi) + " ]";
+            str = "[ " + in_Dist[0].ToString("N", nfi) + "  " + 
+                         in_Dist[1].ToString("N", nfi) + "  " + 
+                         in_Dist[2].ToString("N", nfi) + "  " + 
+                         in_Dist[3].ToString("N", nfi) + " ]";
 
-            if ( in_iCbType[(int)0] == 1 || in_iCbType[(int)0] == 2  )
+            if ( in_iCbType[0] == (int)CalibType.MODIFIED_TYPE || in_iCbType[0] == (int)CalibType.NEW_TYPE  )
             {
-                str = str + " ± [ " + in_AllParsErrors[(int)4].ToString("N", nfi) + "  " + 
-                                         in_AllParsErrors[(int)5].ToString("N", nfi) + "  " +
-                                         in_AllParsErrors[(int)6].ToString("N", nfi) + "  " +
-                                         in_AllParsErrors[(int)7].ToString("N", nfi) + " ]";
+                str = str + " ± [ " + in_AllParsErrors[4].ToString("N", nfi) + "  " + 
+                                         in_AllParsErrors[5].ToString("N", nfi) + "  " +
+                                         in_AllParsErrors[6].ToString("N", nfi) + "  " +
+                                         in_AllParsErrors[7].ToString("N", nfi) + " ]";
             }
             
             itm.SubItems.Add(str);
@@ -165,18 +165,18 @@ namespace CalibrationToolbox
             itm.Text = Str_CamMatrix;
             // This is the 3x3 intrinsic matrix written row by row, with rows separated by ';': [f1
             // 0 cx; 0 f2 cy; 0 0 1].
-            itm.SubItems.Add("[ " + in_dF1[(int)0].ToString("N", nfi) + "  0  " + 
-                                    in_dPrincipalX[(int)0].ToString("N", nfi) + ";  0  " +
-                                    in_dF2[(int)0].ToString("N", nfi) + "  " +
-                                    in_dPrincipalY[(int)0].ToString("N", nfi) + ";  0  0  1 ]");
+            itm.SubItems.Add("[ " + in_dF1[0].ToString("N", nfi) + "  0  " + 
+                                    in_dPrincipalX[0].ToString("N", nfi) + ";  0  " +
+                                    in_dF2[0].ToString("N", nfi) + "  " +
+                                    in_dPrincipalY[0].ToString("N", nfi) + ";  0  0  1 ]");
             ResultsList.Items.Add(itm);
 
             // Set pixel error
             itm = new System.Windows.Forms.ListViewItem();
             nfi.NumberDecimalDigits = 2;
             itm.Text = Str_PixelError;
-            itm.SubItems.Add("[ " + in_errX[(int)0].ToString("N", nfi) + "  " + 
-                                    in_errY[(int)0].ToString("N", nfi) + " ]");
+            itm.SubItems.Add("[ " + in_errX[0].ToString("N", nfi) + "  " + 
+                                    in_errY[0].ToString("N", nfi) + " ]");
             ResultsList.Items.Add(itm);
 
             ResultsList.ResumeLayout();
@@ -252,8 +252,7 @@ namespace CalibrationToolbox
         public void ShowHelp()
         {
             string sHelpFile;
-            string sLang = culture.Name;
-            switch ( sLang )
+            switch ( culture.Name )
             {
                 case "en-US":
                 {
@@ -304,7 +303,7 @@ namespace CalibrationToolbox
             StringBuilder      sbBuffer = new StringBuilder(m_iStrSize);
 
             string             SrcDir = "";
-            string             SrcPrefix = "";
+            string             SrcImageDir = "";
             int                iCalibrId = 0;
             bool               bCont = true;
 
@@ -357,7 +356,7 @@ namespace CalibrationToolbox
 
                 if ( bCont ) //cancel
                 {
-                    UndForm.GetUndisrortInfo(out SrcDir, out iCalibrId, out SrcPrefix, 
+                    UndForm.GetUndistortInfo(out SrcDir, out iCalibrId, out SrcImageDir, 
                         out m_sOutUndistortDir, out m_sBaseUndistortSuffix);
 
                     // UndistortingFiles builds output paths by plain concatenation, so the folder
@@ -366,28 +365,28 @@ namespace CalibrationToolbox
                     {
                         m_sOutUndistortDir = m_sOutUndistortDir + "\\";
                     }
-                    DirectoryInfo  myDir = new DirectoryInfo(SrcPrefix);
+                    DirectoryInfo  myDir = new DirectoryInfo(SrcImageDir);
                     FileInfo[]     Files = myDir.GetFiles();
                     for ( int i = 0; i < Files.Length; i++)
                     {
                         // The extension is lowercased, so ".JPG" and ".jpg" both match. Files with
                         // any other extension, such as ".jpeg", are skipped.
-                        string sEnlish = Files[i].Extension.ToLower();
-                        if (    (sEnlish == ".bmp")
-                             || (sEnlish == ".dib")
-                             || (sEnlish == ".jpg")
-                             || (sEnlish == ".jpe")
-                             || (sEnlish == ".png")
-                             || (sEnlish == ".pbm")
-                             || (sEnlish == ".pgm")
-                             || (sEnlish == ".ppm")
-                             || (sEnlish == ".sr") 
-                             || (sEnlish == ".ras")
-                             || (sEnlish == ".tiff")
-                             || (sEnlish == ".tif")
+                        string sExtension = Files[i].Extension.ToLower();
+                        if (    (sExtension == ".bmp")
+                             || (sExtension == ".dib")
+                             || (sExtension == ".jpg")
+                             || (sExtension == ".jpe")
+                             || (sExtension == ".png")
+                             || (sExtension == ".pbm")
+                             || (sExtension == ".pgm")
+                             || (sExtension == ".ppm")
+                             || (sExtension == ".sr") 
+                             || (sExtension == ".ras")
+                             || (sExtension == ".tiff")
+                             || (sExtension == ".tif")
                            )
                         {
-                            m_sSourceFiles.Add((object)Files[i].FullName);
+                            m_sSourceFiles.Add(Files[i].FullName);
                         }
                     }//end for ( int i = 0; i < Files.Length; i++)
                      
@@ -545,10 +544,9 @@ namespace CalibrationToolbox
                     {
                         continue;
                     }
-                    int iRes= cbUndistort(sSrcFile, sDestFile);
                     // A return of 0 from cbUndistort means failure. The whole batch stops at the
                     // first failed file.
-                    if ( iRes == 0 )
+                    if ( cbUndistort(sSrcFile, sDestFile) == 0 )
                     {
                         message = rm.GetString("UndistortingError", culture);
                         this.Invoke((MethodInvoker)delegate { MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk); });
@@ -629,7 +627,7 @@ namespace CalibrationToolbox
                         bCont = false;
                         break;
                     }//end if ( !CalibProj.GetCalibDate(i, CalibrDates) )
-                    ComboArr.Add((object)CalibrDates[0]);
+                    ComboArr.Add(CalibrDates[0]);
                 }//end for ( int i = 0; i < CalibProj.GetResultsCount(); i++)
             }//end if ( bCont )
 
@@ -644,7 +642,7 @@ namespace CalibrationToolbox
                 
             if ( bCont )
             {
-                FileDlg.GetUndisrortFileInfo(out sDestFile, out iCalibrId);
+                FileDlg.GetUndistortFileInfo(out sDestFile, out iCalibrId);
                 // This reads from the in-memory CalibProj, unlike the batch path, which loads a
                 // project file.
                 bCont = CalibProj.GetUndistortInfo(iCalibrId, f1, f2, Cx, Cy,Dist);
@@ -671,8 +669,7 @@ namespace CalibrationToolbox
             {
                 try
                 {
-                    int iRes= cbUndistort(sSourceFile, sDestFile);
-                    if ( iRes == 0 )
+                    if ( cbUndistort(sSourceFile, sDestFile) == 0 )
                     {
                         message = rm.GetString("UndistortingError", culture);
                         MessageBox.Show( message, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -694,20 +691,20 @@ namespace CalibrationToolbox
             // Deactivate current tabpage and activate selected on
             switch(cbTabCtrl.SelectedIndex)
             {
-                case (int)0:
+                case 0:
 
                     ObjDetectPage.Controls.Add(PicBox);
-                    PicBox.SetDrawMode(0);
+                    PicBox.SetDrawMode((uint)DRAWING_MODE.DETECTED_POINTS);
                     ObjDetectPage.Focus();
                     break;
-                case (int)2: 
+                case 2: 
                     ReprojectPage.Controls.Add(PicBox);
-                    PicBox.SetDrawMode(1);
+                    PicBox.SetDrawMode((uint)DRAWING_MODE.REPROJECT_POINTS);
                     ReprojectPage.Focus();
                     break;
-                case (int)3:
+                case 3:
                     DensityPage.Controls.Add(PicBox);
-                    PicBox.SetDrawMode(2);
+                    PicBox.SetDrawMode((uint)DRAWING_MODE.POINTS_DENSITY);
                     DensityPage.Focus();
                     break;
             }
@@ -735,7 +732,7 @@ namespace CalibrationToolbox
             double[]       dErrX = null;
             double[]       dErrY = null;
 
-            if ((int)currentSource == (int)SourceType.SOURCE_IMAGES)
+            if (currentSource == SourceType.SOURCE_IMAGES)
             {
                 PicBox.ShowImage(ImageIndex);
             }
@@ -791,8 +788,8 @@ namespace CalibrationToolbox
                 // 0.30], [0.08  0.21]".
                 for ( int j = 0; j < dErrX.Length; j++)
                 {
-                    CalibStatusBar.Text = CalibStatusBar.Text  + "[" + 	((double)dErrX[j]).ToString("N", nfi) 
-                                                        		+ "  " + 	((double)dErrY[j]).ToString("N", nfi) 
+                    CalibStatusBar.Text = CalibStatusBar.Text  + "[" + 	dErrX[j].ToString("N", nfi) 
+                                                        		+ "  " + 	dErrY[j].ToString("N", nfi) 
                                                         		+ "]";
                     if ( j != dErrX.Length - 1 )
                     {
@@ -808,10 +805,10 @@ namespace CalibrationToolbox
             int CenterX = 0, CenterY = 0;
             // A status of 0 means no calibration result is available. The prompt text is shown
             // only when images exist but have not been calibrated.
-            bool bCalibrationRes = (cbGetCalibrationStatus() == 0);
-            bool bImageTree      = (ImageTree.Nodes.Count > 0);
+            bool bNoCalibrationRes = (cbGetCalibrationStatus() == 0);
+            bool bHasImages      = (ImageTree.Nodes.Count > 0);
 
-            if ( bCalibrationRes && bImageTree )
+            if ( bNoCalibrationRes && bHasImages )
             {
                 m_CalibrateText.Visible = true;
                 // Centers the label on the page. For example, a 600-wide page and a 200-wide label
@@ -856,9 +853,9 @@ namespace CalibrationToolbox
         {
             if ( m_bActiveProcess)
             {
-                string message   = rm.GetString("error_title", culture); 
+                string Caption   = rm.GetString("error_title", culture); 
                 string sMessage  = rm.GetString("AnotherProcessIsRunningText", culture) ;
-                MessageBox.Show( sMessage, message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show( sMessage, Caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return false;
             }
 

@@ -112,7 +112,7 @@ namespace CalibrationToolbox
 			this.CancelBut.Size = new System.Drawing.Size(64, 23);
 			this.CancelBut.TabIndex = 4;
 			this.CancelBut.Text = "Cancel";
-			this.CancelBut.Click += new System.EventHandler(this.button2_Click);
+			this.CancelBut.Click += new System.EventHandler(this.CancelBut_Click);
 			// 
 			// OK_but
 			// 
@@ -195,7 +195,7 @@ namespace CalibrationToolbox
 			this.Close();
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void CancelBut_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}

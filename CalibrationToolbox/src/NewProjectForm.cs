@@ -7,7 +7,6 @@ using System.Resources;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
-using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 using System.Threading;
@@ -64,7 +63,7 @@ namespace CalibrationToolbox
 		protected bool m_bIsFieldSize = true;
 		private System.Windows.Forms.Label m_BadSizeText;
 		private int numTemplates;
-        private TabPage pageTempalte1;
+        private TabPage pageTemplate1;
         private TabControl tabTemplates;
         public int[] m_aBoardWidth;
         public int[] m_aBoardHeight;
@@ -111,11 +110,11 @@ namespace CalibrationToolbox
             this.SampleText = new System.Windows.Forms.Label();
             this.pictureBox_CalibrationObject = new System.Windows.Forms.PictureBox();
             this.m_BadSizeText = new System.Windows.Forms.Label();
-            this.pageTempalte1 = new System.Windows.Forms.TabPage();
+            this.pageTemplate1 = new System.Windows.Forms.TabPage();
             this.tabTemplates = new System.Windows.Forms.TabControl();
             this.ObjPropGroupBox.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_CalibrationObject)).BeginInit();
-            this.pageTempalte1.SuspendLayout();
+            this.pageTemplate1.SuspendLayout();
             this.tabTemplates.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -244,20 +243,20 @@ namespace CalibrationToolbox
             this.m_BadSizeText.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.m_BadSizeText.Visible = false;
             // 
-            // pageTempalte1
+            // pageTemplate1
             // 
-            this.pageTempalte1.Controls.Add(this.ObjPropGroupBox);
-            this.pageTempalte1.Location = new System.Drawing.Point(4, 22);
-            this.pageTempalte1.Name = "pageTempalte1";
-            this.pageTempalte1.Padding = new System.Windows.Forms.Padding(3);
-            this.pageTempalte1.Size = new System.Drawing.Size(234, 190);
-            this.pageTempalte1.TabIndex = 0;
-            this.pageTempalte1.Text = "Template №1";
-            this.pageTempalte1.UseVisualStyleBackColor = true;
+            this.pageTemplate1.Controls.Add(this.ObjPropGroupBox);
+            this.pageTemplate1.Location = new System.Drawing.Point(4, 22);
+            this.pageTemplate1.Name = "pageTemplate1";
+            this.pageTemplate1.Padding = new System.Windows.Forms.Padding(3);
+            this.pageTemplate1.Size = new System.Drawing.Size(234, 190);
+            this.pageTemplate1.TabIndex = 0;
+            this.pageTemplate1.Text = "Template №1";
+            this.pageTemplate1.UseVisualStyleBackColor = true;
             // 
             // tabTemplates
             // 
-            this.tabTemplates.Controls.Add(this.pageTempalte1);
+            this.tabTemplates.Controls.Add(this.pageTemplate1);
             this.tabTemplates.Location = new System.Drawing.Point(270, 4);
             this.tabTemplates.Name = "tabTemplates";
             this.tabTemplates.SelectedIndex = 0;
@@ -286,7 +285,7 @@ namespace CalibrationToolbox
             this.ObjPropGroupBox.ResumeLayout(false);
             this.ObjPropGroupBox.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox_CalibrationObject)).EndInit();
-            this.pageTempalte1.ResumeLayout(false);
+            this.pageTemplate1.ResumeLayout(false);
             this.tabTemplates.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -425,8 +424,8 @@ namespace CalibrationToolbox
 
             Point[] size = new Point[numTemplates];
             bool areEqual = false;
-            int tempt1 = -1;
-            int tempt2 = -1;
+            int iEqualBoard1 = -1;
+            int iEqualBoard2 = -1;
 
             for (int i = 0; i < numTemplates; i++)
             {
@@ -445,8 +444,8 @@ namespace CalibrationToolbox
                     if (size[i] == size[j])
                     {
                         areEqual = true;
-                        tempt1 = i + 1;
-                        tempt2 = j + 1;
+                        iEqualBoard1 = i + 1;
+                        iEqualBoard2 = j + 1;
                         break;
                     }
                 }
@@ -454,7 +453,7 @@ namespace CalibrationToolbox
 
             if (areEqual)
             {
-                msg = rm.GetString("EqualBoards", culture) + " " + Convert.ToString(tempt1) + ", " + Convert.ToString(tempt2);
+                msg = rm.GetString("EqualBoards", culture) + " " + Convert.ToString(iEqualBoard1) + ", " + Convert.ToString(iEqualBoard2);
                 MessageBox.Show(msg, title, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
@@ -472,7 +471,7 @@ namespace CalibrationToolbox
             ObjPropGroupBox.Text = rm.GetString("ObjPropGroupBox", culture);
             SampleText.Text = rm.GetString("CalibSampleText", culture);
             // Uses the same caption-plus-number form as the tabs added in Load.
-            pageTempalte1.Text = rm.GetString("TemplateNameCaption", culture) + "1";
+            pageTemplate1.Text = rm.GetString("TemplateNameCaption", culture) + "1";
 		}
 
         private void pictureBox_CalibrationObject_Paint(object sender, PaintEventArgs e)
@@ -550,50 +549,50 @@ namespace CalibrationToolbox
 
             //Lines and arrows
             //height outer line
-            g.DrawLine(redPen, (int)(offset.X - 8), (int)offset.Y, (int)(offset.X - 8), (int)size.Y);
+            g.DrawLine(redPen, offset.X - 8, offset.Y, offset.X - 8, size.Y);
             //UP outer arrow
-            g.DrawLine(redPen, offset.X - 8, (int)offset.Y, offset.X - 8 - 4, offset.Y + 4);
-            g.DrawLine(redPen, offset.X - 8, (int)offset.Y, offset.X - 8 + 4, offset.Y + 4);
+            g.DrawLine(redPen, offset.X - 8, offset.Y, offset.X - 8 - 4, offset.Y + 4);
+            g.DrawLine(redPen, offset.X - 8, offset.Y, offset.X - 8 + 4, offset.Y + 4);
             //DOWN outer arrow
-            g.DrawLine(redPen, offset.X - 8, (int)size.Y, offset.X - 8 - 4, (int)size.Y - 4);
-            g.DrawLine(redPen, offset.X - 8, (int)size.Y, offset.X - 8 + 4, (int)size.Y - 4);
+            g.DrawLine(redPen, offset.X - 8, size.Y, offset.X - 8 - 4, size.Y - 4);
+            g.DrawLine(redPen, offset.X - 8, size.Y, offset.X - 8 + 4, size.Y - 4);
             //height size
             xshift = (m_iBoardWidth <= 9) ? 10 : 16;
             // The vertical mark is labelled with the board width (the row count), the horizontal
             // one below with the board height.
             g.DrawString(m_iBoardWidth.ToString(), Font1, redBrush,
-                (float)(offset.X - 8 - (int)xshift), (float)(pictureBox_CalibrationObject.Height / 2 - 6));
+                (float)(offset.X - 8 - xshift), (float)(pictureBox_CalibrationObject.Height / 2 - 6));
             
             //width outer line
-            g.DrawLine(redPen, offset.X, offset.Y - 8, (int)size.X, offset.Y - 8);
+            g.DrawLine(redPen, offset.X, offset.Y - 8, size.X, offset.Y - 8);
             //LEFT outer arrow
             g.DrawLine(redPen, offset.X, offset.Y - 8, offset.X + 4, offset.Y - 8 - 4);
             g.DrawLine(redPen, offset.X, offset.Y - 8, offset.X + 4, offset.Y - 8 + 4);
             //RIGHT outer arrow
-            g.DrawLine(redPen, (int)size.X, offset.Y - 8, (int)size.X - 4, offset.Y - 8 - 4);
-            g.DrawLine(redPen, (int)size.X, offset.Y - 8, (int)size.X - 4, offset.Y - 8 + 4);
+            g.DrawLine(redPen, size.X, offset.Y - 8, size.X - 4, offset.Y - 8 - 4);
+            g.DrawLine(redPen, size.X, offset.Y - 8, size.X - 4, offset.Y - 8 + 4);
             //width size
             xshift = (m_iBoardHeight <= 9) ? 6 : 12;
             g.DrawString(m_iBoardHeight.ToString(), Font1, redBrush,
-                 (float)(pictureBox_CalibrationObject.Width / 2 - (int)xshift), (float)(offset.Y - 8 - 13));
+                 (float)(pictureBox_CalibrationObject.Width / 2 - xshift), (float)(offset.Y - 8 - 13));
 
             //inner square size arrows
-            g.DrawLine(redPen, (int)size.X - 1, (int)size.Y - sidesize + 2, (int)size.X - 1, (int)size.Y - 3);
+            g.DrawLine(redPen, size.X - 1, size.Y - sidesize + 2, size.X - 1, size.Y - 3);
             //UP inner arrow
-            g.DrawLine(redPen, (int)size.X - 1, (int)size.Y - sidesize + 2, (int)size.X - 1 - 4, (int)size.Y - sidesize + 2 + 4);
-            g.DrawLine(redPen, (int)size.X - 1, (int)size.Y - sidesize + 2, (int)size.X - 1 + 4, (int)size.Y - sidesize + 2 + 4);
+            g.DrawLine(redPen, size.X - 1, size.Y - sidesize + 2, size.X - 1 - 4, size.Y - sidesize + 2 + 4);
+            g.DrawLine(redPen, size.X - 1, size.Y - sidesize + 2, size.X - 1 + 4, size.Y - sidesize + 2 + 4);
             //DOWN inner arrow
-            g.DrawLine(redPen, (int)size.X - 1, (int)size.Y - 3, (int)size.X - 1 - 4, (int)size.Y - 3 - 4);
-            g.DrawLine(redPen, (int)size.X - 1, (int)size.Y - 3, (int)size.X - 1 + 4, (int)size.Y - 3 - 4);
+            g.DrawLine(redPen, size.X - 1, size.Y - 3, size.X - 1 - 4, size.Y - 3 - 4);
+            g.DrawLine(redPen, size.X - 1, size.Y - 3, size.X - 1 + 4, size.Y - 3 - 4);
 
             // width inner line
-            g.DrawLine(redPen, (int)size.X - sidesize + 2, (int)size.Y - 1, (int)size.X - 3, (int)size.Y - 1);
+            g.DrawLine(redPen, size.X - sidesize + 2, size.Y - 1, size.X - 3, size.Y - 1);
             //LEFT inner arrow
-            g.DrawLine(redPen, (int)size.X - sidesize + 2, (int)size.Y - 1, (int)size.X - sidesize + 2 + 4, (int)size.Y - 1 + 4);
-            g.DrawLine(redPen, (int)size.X - sidesize + 2, (int)size.Y - 1, (int)size.X - sidesize + 2 + 4, (int)size.Y - 1 - 4);
+            g.DrawLine(redPen, size.X - sidesize + 2, size.Y - 1, size.X - sidesize + 2 + 4, size.Y - 1 + 4);
+            g.DrawLine(redPen, size.X - sidesize + 2, size.Y - 1, size.X - sidesize + 2 + 4, size.Y - 1 - 4);
             //RIGHT inner arrow
-            g.DrawLine(redPen, (int)size.X - 3, (int)size.Y - 1, (int)size.X - 3 - 4, (int)size.Y - 1 - 4);
-            g.DrawLine(redPen, (int)size.X - 3, (int)size.Y - 1, (int)size.X - 3 - 4, (int)size.Y - 1 + 4);
+            g.DrawLine(redPen, size.X - 3, size.Y - 1, size.X - 3 - 4, size.Y - 1 - 4);
+            g.DrawLine(redPen, size.X - 3, size.Y - 1, size.X - 3 - 4, size.Y - 1 + 4);
 
             //value
             g.DrawString(m_dFieldSizeValue.ToString(), Font1, redBrush,
@@ -649,8 +648,7 @@ namespace CalibrationToolbox
                 m_iBoardWidth = int.Parse(changedText);
                 pictureBox_CalibrationObject.Invalidate();
                 m_bIsWidth = true;
-                int index = tabTemplates.SelectedIndex;
-                m_aBoardWidth[index] = m_iBoardWidth;
+                m_aBoardWidth[tabTemplates.SelectedIndex] = m_iBoardWidth;
             }
             else
             {
@@ -686,8 +684,7 @@ namespace CalibrationToolbox
                 m_iBoardHeight = int.Parse(changedText);
                 pictureBox_CalibrationObject.Invalidate();
                 m_bIsHeight = true;
-                int index = tabTemplates.SelectedIndex;
-                m_aBoardHeight[index] = m_iBoardHeight;
+                m_aBoardHeight[tabTemplates.SelectedIndex] = m_iBoardHeight;
             }
             else
             {
@@ -767,8 +764,7 @@ namespace CalibrationToolbox
                     m_dFieldSizeValue = double.Parse(changedText);
                     pictureBox_CalibrationObject.Invalidate();
                     m_bIsFieldSize = true;
-                    int index = tabTemplates.SelectedIndex;
-                    m_aFieldSizeValue[index] = m_dFieldSizeValue;
+                    m_aFieldSizeValue[tabTemplates.SelectedIndex] = m_dFieldSizeValue;
                 }
             }
             else

@@ -175,8 +175,7 @@ namespace CalibrationToolbox
 			// at least 1 result is required
 			if (m_vResults.Count == 0) 
 			{
-				string sMsgText = rm.GetString("NoResultsToUndistort", culture);
-				MessageBox.Show(sMsgText, sCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show(rm.GetString("NoResultsToUndistort", culture), sCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				// With no results the dialog closes as Cancel before it is shown.
 				DialogResult = DialogResult.Cancel;
 				Close();
@@ -215,7 +214,7 @@ namespace CalibrationToolbox
 		/// <summary>
 		/// Meant to be read after an OK result.
 		/// </summary>
-		public void GetUndisrortFileInfo(out string out_sOutFile, out int out_iResId)
+		public void GetUndistortFileInfo(out string out_sOutFile, out int out_iResId)
 		{
 			out_sOutFile = m_sOutputFile;
 			out_iResId = m_iResId;
@@ -226,17 +225,14 @@ namespace CalibrationToolbox
 			string sFile = OutFileTextBox.Text;
 
 			SaveFileDialog ChangeOutFileDialog = new SaveFileDialog();
-			string sFilter;
 			// The filter offers only the current extension, e.g. "out.bmp" gives "Image file
 			// (*.bmp)|*.bmp". An empty or illegal path throws, and the dialog opens without the rest.
 			try
 			{
 				string sFileExt = Path.GetExtension(sFile);
-				sFilter = "Image file (*" + sFileExt + ")|*" + sFileExt;
-				ChangeOutFileDialog.Filter = sFilter;
+				ChangeOutFileDialog.Filter = "Image file (*" + sFileExt + ")|*" + sFileExt;
 				ChangeOutFileDialog.FilterIndex = 1;
 				ChangeOutFileDialog.FileName = Path.GetFileName(sFile);
-				ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
 				ChangeOutFileDialog.InitialDirectory = Path.GetDirectoryName(sFile);
 			}
 			catch (ArgumentException)

@@ -10,7 +10,7 @@ namespace CalibrationToolbox
 {
 	/// <summary>
 	/// Dialog that gathers a calibration project, one of its results, a source folder, a
-	/// destination folder and a file suffix. The caller reads the choices with GetUndisrortInfo
+	/// destination folder and a file suffix. The caller reads the choices with GetUndistortInfo
 	/// once the dialog returns OK.
 	/// </summary>
 	public class UndistortForm : System.Windows.Forms.Form
@@ -20,7 +20,7 @@ namespace CalibrationToolbox
 		private System.Windows.Forms.Button ChangeDirBut;
 		private System.Windows.Forms.Label BaseFileSuffixText;
 		private System.Windows.Forms.ComboBox ProjectsComboBox;
-		private System.Collections.ArrayList m_vProjectFiles;
+		private System.Collections.ArrayList m_vProjects;
 		// The file of each loaded project, in the same order.
 		private System.Collections.ArrayList m_vProjectPaths = new System.Collections.ArrayList();
 		private System.Windows.Forms.TextBox SourceDirTextBox;
@@ -44,7 +44,7 @@ namespace CalibrationToolbox
 		private string m_sStartDirectory;
 		private string m_sCurrentProjectFile;
 		private string m_sSourceDir;
-		private string m_sBaseSiffix;
+		private string m_sBaseSuffix;
 		private string m_sErrorTitle;
 		private string m_sNoneText;
 
@@ -68,7 +68,7 @@ namespace CalibrationToolbox
 
 			// Holds one CalibrationProject per loaded file, in the same order as the
 			// ProjectsComboBox entries. This lets a combo index select a project.
-			m_vProjectFiles = new ArrayList();
+			m_vProjects = new ArrayList();
 		}
 
 		/// <summary>
@@ -345,7 +345,7 @@ namespace CalibrationToolbox
 				ResComboBox.SelectedIndex = 0;
 			}
 
-			BaseSuffixTextBox.Text = m_sBaseSiffix;
+			BaseSuffixTextBox.Text = m_sBaseSuffix;
 			SetSourceDir(m_sSourceDir);
 
 			VerifyData();
@@ -360,8 +360,7 @@ namespace CalibrationToolbox
 			CalibrationProject cbp = new CalibrationProject(culture);
 			if(!cbp.Load(in_sFile))
 			{
-				string sMsg = rm.GetString("BadCalibProject", culture);
-				MessageBox.Show(sMsg, 
+				MessageBox.Show(rm.GetString("BadCalibProject", culture), 
 						        m_sErrorTitle,
 								MessageBoxButtons.OK,
 							    MessageBoxIcon.Information);
@@ -370,13 +369,13 @@ namespace CalibrationToolbox
 			}
 	
 			// Must come before the SelectedIndex change below. The selection handler ignores
-			// indexes not yet present in m_vProjectFiles, so the result list would stay stale.
+			// indexes not yet present in m_vProjects, so the result list would stay stale.
 			// Loading the same file twice adds a second entry.
-			m_vProjectFiles.Add(cbp);
+			m_vProjects.Add(cbp);
 			m_vProjectPaths.Add(in_sFile);
 
 			string sFileName = Path.GetFileNameWithoutExtension(in_sFile);
-			// Drops the lone "none" entry so combo indexes line up with m_vProjectFiles again.
+			// Drops the lone "none" entry so combo indexes line up with m_vProjects again.
 			if (ProjectsComboBox.Items.Count == 1 &&
 				ProjectsComboBox.Items[0].ToString() == m_sNoneText)
 					ProjectsComboBox.Items.Clear();
@@ -418,12 +417,12 @@ namespace CalibrationToolbox
 		public void SetOptions(string in_sStartDirectory, 
 							   string in_sCurProj,
 							   string in_sSourceDir, 
-							   string in_sBaseSiffix)
+							   string in_sBaseSuffix)
 		{
 			m_sCurrentProjectFile = in_sCurProj;
 			m_sStartDirectory = in_sStartDirectory;
 			m_sSourceDir = in_sSourceDir;
-			m_sBaseSiffix = in_sBaseSiffix;
+			m_sBaseSuffix = in_sBaseSuffix;
 
 		}
 		public void SetSourceDir(string in_sDir)
@@ -447,8 +446,7 @@ namespace CalibrationToolbox
 	
 			folderDlg.SelectedPath = m_sStartDirectory;
             
-			DialogResult result = folderDlg.ShowDialog();
-            if(result == DialogResult.OK) 
+			if(folderDlg.ShowDialog() == DialogResult.OK) 
 			{
 				m_sStartDirectory = folderDlg.SelectedPath;
 				
@@ -463,8 +461,7 @@ namespace CalibrationToolbox
 	
 			folderDlg.SelectedPath = m_sStartDirectory;
             
-			DialogResult result = folderDlg.ShowDialog();
-            if(result == DialogResult.OK) 
+			if(folderDlg.ShowDialog() == DialogResult.OK) 
 			{
 				m_sStartDirectory = folderDlg.SelectedPath;
 
@@ -558,8 +555,7 @@ namespace CalibrationToolbox
 			// case, as Windows folder names are.
 			if(string.Compare(sSourceDir, sDestDir, true) == 0)
 			{
-				string sMsg = rm.GetString("BadSourceDestDir", culture);
-				MessageBox.Show(sMsg, 
+				MessageBox.Show(rm.GetString("BadSourceDestDir", culture), 
 								m_sErrorTitle,
 								MessageBoxButtons.OK,
 								MessageBoxIcon.Information);
@@ -572,7 +568,7 @@ namespace CalibrationToolbox
 			m_iResId = ResComboBox.SelectedIndex;
 			m_sInputDir = sSourceDir;
 			m_sOutputDir = sDestDir;
-			m_sBaseSiffix = BaseSuffixTextBox.Text;
+			m_sBaseSuffix = BaseSuffixTextBox.Text;
 
 			DialogResult = DialogResult.OK;
 			Close();
@@ -589,7 +585,7 @@ namespace CalibrationToolbox
 		/// Returns the values stored when OK was pressed; before that the strings are null and the
 		/// index is 0.
 		/// </summary>
-		public void GetUndisrortInfo(out string out_sProjFile,
+		public void GetUndistortInfo(out string out_sProjFile,
 									 out int out_iResId,								 
 									 out string out_sInputDir,
 									 out string out_sOutputDir,
@@ -599,7 +595,7 @@ namespace CalibrationToolbox
 			out_iResId = m_iResId;
 			out_sInputDir = m_sInputDir;
 			out_sOutputDir = m_sOutputDir;
-			out_sBaseSuffix = m_sBaseSiffix;
+			out_sBaseSuffix = m_sBaseSuffix;
 		}
 		public void UpdateResourceLanguage()
 		{
@@ -626,10 +622,10 @@ namespace CalibrationToolbox
 		{
 			// Skips indexes with no loaded project behind them, such as the "none" entry at index
 			// 0 while the list is empty.
-			if(ProjectsComboBox.SelectedIndex >= m_vProjectFiles.Count)
+			if(ProjectsComboBox.SelectedIndex >= m_vProjects.Count)
 				return;
 
-			CalibrationProject cbp = (CalibrationProject)m_vProjectFiles[ProjectsComboBox.SelectedIndex];
+			CalibrationProject cbp = (CalibrationProject)m_vProjects[ProjectsComboBox.SelectedIndex];
 			m_sProjectFile = (string)m_vProjectPaths[ProjectsComboBox.SelectedIndex];
 
 			UpdateResultList(cbp);

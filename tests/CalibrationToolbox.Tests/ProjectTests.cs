@@ -89,7 +89,7 @@ namespace CalibrationToolbox.Tests
 					Dialogs.Control<Button>(d, "buttonOK").PerformClick();
 					int id;
 					string dir, output, suffix;
-					d.GetUndisrortInfo(out project, out id, out dir, out output, out suffix);
+					d.GetUndistortInfo(out project, out id, out dir, out output, out suffix);
 				});
 				form.Call("UndistortMenuItem_Click", null, EventArgs.Empty);
 				DateTime end = DateTime.Now.AddSeconds(30);
