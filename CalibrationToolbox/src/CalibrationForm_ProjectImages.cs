@@ -299,7 +299,7 @@ namespace CalibrationToolbox
                 {
                     // A video project stores only the video path as its first entry. Long videos
                     // are thinned with the same step rule as on import; for example, 5000 frames
-                    // with a maximum of 1000 load every 5th frame.
+                    // with the maximum of 99 load every 50th frame.
                     int FrameCount = cbGetFrameCount((string)ImagesList[0]);
                     if (FrameCount > m_iMaxFrameCount)
                     {
@@ -636,8 +636,8 @@ namespace CalibrationToolbox
                 string strFrameCountTooBig = rm.GetString("FrameCountTooBig", culture);
                 MessageBox.Show(strFrameCountTooBig, strFrameCountTooBigCaption);
 
-                // Integer division gives the frame step. For example, 2500 frames with a maximum
-                // of 1000 use a step of 2, which loads about 1250 frames, so the loaded count can
+                // Integer division gives the frame step. For example, 250 frames with the maximum
+                // of 99 use a step of 2, which loads 125 frames, so the loaded count can
                 // still exceed the maximum.
                 LoadVideo(sPathToVideo, (iFrameCount / m_iMaxFrameCount));
             }
